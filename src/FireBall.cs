@@ -1,0 +1,78 @@
+using UnityEngine;
+
+/// <summary>
+/// Homing projectile that aims 0.5 units above its target.
+/// </summary>
+public class FireBall : MonoBehaviour
+{
+    public GameObject Target;
+    public float Damage;
+
+    public GameObject Explosion;
+    public GameObject Trail;
+
+    public GameObject owner;
+
+    public bool isCritical = false;
+
+    public bool isSkeletton = false;
+
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+        Vector3 PathToTarget = (Target.transform.position + new Vector3(0f, 0.5f, 0f) - transform.position);
+        // Moves 4 units per second. The hit check uses a 0.1 unit radius, so one frame's step must
+        // stay short enough not to skip past it.
+        transform.position += PathToTarget.normalized * Time.deltaTime * 4f;
+
+        if (Vector3.Distance(transform.position, Target.transform.position + new Vector3(0f, 0.5f, 0f)) < 0.1f)
+        {
+            if (Target.GetComponent<Hero>() != null && isSkeletton == false)
+            {
+                Target.GetComponent<Hero>().OnHit(Damage, false, false, true, owner);
+            }
+            if (Target.GetComponent<Creep>() != null && isSkeletton == false)
+            {
+                bool dot = false;
+                float critBoost = 1f;
+                // Life gain, on-hit stun, burning and spell boost apply only when a hero fired the
+                // ball. A creep's fireball never sets owner, so only the hero branch above fires
+                // for it.
+                if (owner.GetComponent<Hero>() != null)
+                {
+                    float percentage = ItemManager.instance.GetAttackLifeGain(owner.GetComponent<Hero>());
+                    owner.GetComponent<Hero>().Heal(Damage * percentage);
+
+                    if (Random.Range(0, 100) < owner.GetComponent<Hero>().RoundStunOnAttackChance)
+                    {
+                        GameObject stunnEffect = Instantiate(GameManager.instance.StunnedEffect, this.Target.transform.position, Quaternion.identity);
+                        this.Target.GetComponent<Creep>().Stun(1.5f, stunnEffect);
+                    }
+
+                    if (Random.Range(0, 100) < owner.GetComponent<Hero>().RoundDotOnAttackChance)
+                    {
+                        FireDamageAttack actaualSkill = GameObject.Find("Skills").transform.Find("FireDamageAttack").GetComponent<FireDamageAttack>();
+                        this.Target.GetComponent<Creep>().StartDOT(2f, 5f, actaualSkill.Effect3);
+                    }
+
+
+                    // The spell boost adds to a base of 1; with a boost of 0.25, the damage is
+                    // multiplied by 1.25.
+                    critBoost += owner.GetComponent<Hero>().RoundSpellBoost;
+                }
+                Target.GetComponent<Creep>().OnHit(Damage * critBoost, isCritical, dot, true, owner);
+            }
+
+            // The explosion and trail are detached before the ball is destroyed, so they can
+            // finish playing.
+            Explosion.SetActive(true);
+            Explosion.transform.parent = null;
+            Trail.transform.parent = null;
+            Destroy(this.gameObject);
+        }
+    }
+}
