@@ -206,15 +206,15 @@ public class Balancing
 		}
 		if (aHero == Hero.HeroTypeEnum.ARCHER_WIND)
 		{
-			return myStats.Name_ARCHER_WIND;
+			return myStats.Type_ARCHER_WIND;
 		}
 		if (aHero == Hero.HeroTypeEnum.MAGE_FIRE)
 		{
-			return myStats.Name_MAGE_FIRE;
+			return myStats.Type_MAGE_FIRE;
 		}
 		if (aHero == Hero.HeroTypeEnum.SUPPORT_LIGHT)
 		{
-			return myStats.Name_SUPPORT_LIGHT;
+			return myStats.Type_SUPPORT_LIGHT;
 		}
 		// Types without a string field fall back to the enum member's identifier.
 		return System.Enum.GetName(typeof(Hero.HeroTypeEnum), aHero);

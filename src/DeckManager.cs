@@ -140,7 +140,7 @@ public class DeckManager : MonoBehaviour
         int countSupport = 0;
         for (int i = 0; i < GameManager.instance.AllHeroes.Count; i++)
         {
-            if (GameManager.instance.AllHeroes[i].HeroType == Hero.HeroTypeEnum.WARRIOR_FIRE)
+            if (GameManager.instance.AllHeroes[i].HeroType == Hero.HeroTypeEnum.WARRIOR_EARTH)
             {
                 if (GameManager.instance.AllHeroes[i].Level == 1)
                 {

@@ -895,8 +895,7 @@ public class Hero : Target
     }
 
     /// <summary>
-    /// Round stats are rebuilt from base stats plus item boosts. Example: Speed 1.2 with a 0.25
-    /// attack speed boost gives RoundSpeed 1.5, which also lengthens the cooldown between attacks.
+    /// Round stats are rebuilt from base stats plus item boosts.
     /// </summary>
     public void StartRound()
     {
@@ -911,7 +910,7 @@ public class Hero : Target
         LifeTime = 0;
         RoundHealth = Health + healthBoost;
         RoundDamage = Damage;
-        RoundSpeed = Speed * (1 + attackSpeedBoost);
+        RoundSpeed = Speed / (1 + attackSpeedBoost);
         RoundCritical = Critical + criticalBoost;
         RoundBlockChance = blockChanceBoost;
         RoundStunOnAttackChance = stunOnAttackBoost;
@@ -966,7 +965,7 @@ public class Hero : Target
         float attackSpeedBoost = ItemManager.instance.GetAttackSpeedBoost(this);
         RoundHealth = Health + healthBoost;
         RoundDamage = Damage;
-        RoundSpeed = Speed * (1 + attackSpeedBoost);
+        RoundSpeed = Speed / (1 + attackSpeedBoost);
         RoundCritical = Critical + criticalBoost;
         RoundBlockChance = blockChanceBoost;
         RoundStunOnAttackChance = stunOnAttackBoost;
@@ -1279,16 +1278,15 @@ public class Hero : Target
     }
 
     /// <summary>
-    /// Healing caps at base Health, not at Health plus the item boost, so a hero started with
-    /// boosted health is cut down to base by any heal.
+    /// Healing caps at GetMaxHealth, base Health plus the item health boost.
     /// </summary>
     public void Heal(float ahealAmount)
     {
         RoundHealth += ahealAmount;
 
-        if (RoundHealth > Health)
+        if (RoundHealth > GetMaxHealth())
         {
-            RoundHealth = Health;
+            RoundHealth = GetMaxHealth();
         }
     }
 

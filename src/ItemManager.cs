@@ -92,7 +92,7 @@ public class ItemManager : MonoBehaviour
             return;
         }
 
-        int aRand = Random.Range(0, 10);
+        int aRand = Random.Range(0, 11);
         if (aRand == 0)
         {
             ItemSlots[indexToUse].Init(ItemManager.ITEM_ENUM.ATTACK_DAMAGE, 0.1f, ItemSprites[0], "Boost attack\n+10%");
@@ -279,8 +279,8 @@ public class ItemManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Writes every slot, active or not, as "item;NetworkID|", for example "0;7|99;7|2;3|". Every
-    /// slot must have a currentTarget, or this throws.
+    /// Writes every slot that has a currentTarget, active or not, as "item;NetworkID|", for example
+    /// "0;7|99;7|2;3|". Slots without a target are left out.
     /// </summary>
     public string GetItemsData()
     {
@@ -288,6 +288,8 @@ public class ItemManager : MonoBehaviour
 
         for (int i = 0; i < ItemSlots.Count; i++)
         {
+            if (ItemSlots[i].currentTarget == null)
+                continue;
             retVal += ((int)ItemSlots[i].CurrentItem) + ";" + ItemSlots[i].currentTarget.NetworkID + "|";
         }
         return retVal;

@@ -427,7 +427,9 @@ public class Menu_HeroSelection : MonoBehaviour
 
     public void ShowLeadbordPressed()
     {
-
+        LeaderboardWindow.instance.gameObject.SetActive(true);
+        PlayFabHandler.instance.SetTop5Leaderboard();
+        PlayFabHandler.instance.SetAroundYouLeaderbord();
     }
 
     public void UpdateName()

@@ -108,14 +108,14 @@ public class NetworkGameManager : MonoBehaviour
                 if (!int.TryParse(level, out Level))
                     Level = 0;
 
-                int LevelUpHealth = 0;
-                // The sender writes rotation and health with default float formatting, so a
-                // fractional value fails int parsing and becomes 0.
-                if (!int.TryParse(levelUpHp, out LevelUpHealth))
+                // The sender writes rotation and health with default float formatting, so they are
+                // read as floats; a value that fails to parse becomes 0.
+                float LevelUpHealth = 0;
+                if (!float.TryParse(levelUpHp, out LevelUpHealth))
                     LevelUpHealth = 0;
 
-                int AddSheild = 0;
-                if (!int.TryParse(shield, out AddSheild))
+                float AddSheild = 0;
+                if (!float.TryParse(shield, out AddSheild))
                     AddSheild = 0;
 
 

@@ -43,8 +43,8 @@ public class Slot : MonoBehaviour
 
         cost = Balancing.GetCost(aHero);
         CostLabel.text = cost.ToString();
-        HeroNameLabel.text = Balancing.GetHeroType(aHero);
-        HeroTypeLabel.text = Balancing.GetHeroName(aHero);
+        HeroNameLabel.text = Balancing.GetHeroName(aHero);
+        HeroTypeLabel.text = Balancing.GetHeroType(aHero);
         HeroImage.sprite = Balancing.GetHeroSprite(aHero);
         gameObject.SetActive(true);
         HeroImage.gameObject.SetActive(true);

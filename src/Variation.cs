@@ -1,0 +1,9 @@
+using System;
+
+/// <summary>
+/// VariationList's element. Nothing reads a member of it.
+/// </summary>
+[Serializable]
+public class Variation
+{
+}

@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Host;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>
+    /// A fresh engine, store and preferences for each test, the scenes registered as the host registers them, and the
+    /// host's command reader, so a test plays with the commands a user types.
+    /// </summary>
+    public class Game : IDisposable
+    {
+        public readonly StringWriter Screen = new StringWriter();
+        public readonly List<string> Log = new List<string>();
+        public readonly CommandReader Reader;
+        public readonly string Folder = Path.Combine(Path.GetTempPath(), "hero-tests-" + Guid.NewGuid().ToString("N"));
+
+        public Game()
+        {
+            Directory.CreateDirectory(Folder);
+            Environment.SetEnvironmentVariable("UNITY_PREFS", Path.Combine(Folder, "prefs.json"));
+            Environment.SetEnvironmentVariable("PLAYFAB_STORE", Path.Combine(Folder, "store"));
+            Environment.SetEnvironmentVariable("ANDROID_ID", "device-1");
+            Engine.Reset();
+            PlayerPrefs.Reload();
+            Scenes.RegisterAll();
+            Application.logMessageReceived += OnLog;
+            Reader = new CommandReader(Screen, false);
+        }
+
+        void OnLog(string aText, string aStack, LogType aType)
+        {
+            Log.Add(aType + ": " + aText);
+        }
+
+        /// <summary>Runs commands, one a line, and returns what they printed.</summary>
+        public string Run(string aCommands)
+        {
+            Screen.GetStringBuilder().Clear();
+            foreach (var line in aCommands.Split('\n')) Reader.Run(line);
+            return Screen.ToString();
+        }
+
+        public void Load(string aScene)
+        {
+            SceneManager.LoadScene(aScene);
+            Reader.Frame();
+            Reader.Frame();
+        }
+
+        public IEnumerable<string> Exceptions()
+        {
+            return Log.FindAll(l => l.StartsWith("Exception"));
+        }
+
+        public void Dispose()
+        {
+            Application.logMessageReceived -= OnLog;
+            Engine.Reset();
+            try { Directory.Delete(Folder, true); } catch (IOException) { }
+        }
+    }
+}
