@@ -66,9 +66,6 @@ public class Menu_HeroSelection : MonoBehaviour
 
     void Start()
     {
-        // The carousel starts easing toward the first slot.
-        _targetPosition = x1;
-
         SelectedHero = 0;
         // Key spelling must match the writes in Update, or the saved pick is lost.
         if (PlayerPrefs.HasKey("SelecedHero"))
@@ -79,6 +76,8 @@ public class Menu_HeroSelection : MonoBehaviour
         {
             PlayerPrefs.SetInt("SelecedHero", SelectedHero);
         }
+        // The carousel starts easing toward the saved pick.
+        _targetPosition = new[] { x1, x2, x3, x4 }[SelectedHero];
         // -1 shows defeat and 1 shows victory; any other value leaves the result screen as the
         // scene set it.
         if(PlayFabHandler.instance.LastGameResult == -1)

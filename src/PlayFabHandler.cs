@@ -156,6 +156,7 @@ public class PlayFabHandler : MonoBehaviour
             UpdateBalancingTileData();
             Menu_HeroSelection.instance.UpdateNameWindowOpen();
             hasConnected = true;
+            UpdateLeadbordStats();
         }
         else
         {
@@ -642,6 +643,7 @@ public class PlayFabHandler : MonoBehaviour
                         Menu_HeroSelection.instance.UpdateInfo(true);
                     }
                     UpdateBalancingTileData();
+                    UpdateLeadbordStats();
                 }
             },
             error =>
@@ -652,24 +654,26 @@ public class PlayFabHandler : MonoBehaviour
 
     public void UpdateDisplayName(string aName)
     {
+        // The name is kept only once the server has taken it; a refused one leaves the old name.
         PlayFabClientAPI.UpdateUserTitleDisplayName(new UpdateUserTitleDisplayNameRequest
         {
             DisplayName = aName
-        }, UpdateUserDisplayNameCallback, UpdateUserDisplayNameFailed);
+        }, result => UpdateUserDisplayNameCallback(aName), UpdateUserDisplayNameFailed);
+    }
+
+    void UpdateUserDisplayNameCallback(string aName)
+    {
+        Debug.Log("Sucess: Chanegd Name");
         SetDataFor(UserDataEnum.Name, aName);
         myData.Name = aName;
 
         SendToPlayfab();
     }
 
-    void UpdateUserDisplayNameCallback(UpdateUserTitleDisplayNameResult result)
-    {
-        Debug.Log("Sucess: Chanegd Name");
-    }
-
     void UpdateUserDisplayNameFailed(PlayFabError result)
     {
         Debug.Log("Failed: Chanegd Name");
+        Menu_HeroSelection.instance.CloseLoading();
     }
 
     public void UpdateBalancingTileData()

@@ -54,6 +54,30 @@ namespace Tests
             Reader.Frame();
         }
 
+        public static bool Active(string aPath)
+        {
+            return GameObject.Find(aPath) != null;
+        }
+
+        public static string Text(string aPath)
+        {
+            return GameObject.Find(aPath).GetComponent<UnityEngine.UI.Text>().text;
+        }
+
+        public static string Scene
+        {
+            get { return SceneManager.GetActiveScene().name; }
+        }
+
+        /// <summary>The program stops and starts again on this machine: what was saved stays.</summary>
+        public void Restart(string aScene)
+        {
+            Engine.Reset();
+            PlayerPrefs.Reload();
+            Scenes.RegisterAll();
+            Load(aScene);
+        }
+
         public IEnumerable<string> Exceptions()
         {
             return Log.FindAll(l => l.StartsWith("Exception"));
