@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Globalization;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -14,6 +15,9 @@ namespace Host
     {
         public static int Main(string[] aArgs)
         {
+            // The game writes and reads numbers with the current culture: one culture on both sides of the network.
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             Scenes.RegisterAll();
             Application.logMessageReceived += (aText, aStack, aType) =>
                 Console.WriteLine((aType == LogType.Log ? "" : aType + ": ") + aText + (aType == LogType.Exception ? Environment.NewLine + aStack : ""));

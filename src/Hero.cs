@@ -924,8 +924,8 @@ public class Hero : Target
             if (Level > (i+1) && i <= 2)
             {
                 Skills[i]._owner = this;
-                Skills[i].StartRound();
                 Skills[i].IsActivated = true;
+                Skills[i].StartRound();
             }
         }
 
@@ -944,6 +944,7 @@ public class Hero : Target
             {
                 Destroy(gameObject);
             }
+            return;
         }
 
         if(StartPosition == null)

@@ -390,6 +390,7 @@ namespace Host
             Build.Button("Next", tutorial.bg.transform, tutorial.ClickedNext).transform.position = new Vector3(540, 700, 0);
             for (int i = 0; i < _pages.Length; i++) tutorial.TutorialParents.Add(Build.Text("Page" + i, tutorial.transform, _pages[i]).gameObject);
             for (int i = 0; i < _steps.Length; i++) tutorial.TutorialParentSpread.Add(Build.Text("Step" + (i + 1), tutorial.transform, _steps[i], false).gameObject);
+            Build.Button("Shop", tutorial.TutorialParentSpread[0].transform, tutorial.OpenShop);
             return tutorial;
         }
     }
