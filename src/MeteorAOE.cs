@@ -67,6 +67,9 @@ public class MeteorAOE : Skill
         // The impact is centred on the owner's closest target. The effect spawns 0.637 units above
         // it, rotated 90 degrees about X.
         Target closest = _owner.GetClosestTarget();
+        // No target is left once the round is over: nothing falls until the next cooldown.
+        if (closest == null)
+            return;
 
         GameObject GO = GameObject.Instantiate(Effect, closest.transform.position + new Vector3 (0, 0.637f, 0), Quaternion.Euler(new Vector3 (90,0,0))) as GameObject;
 
