@@ -13,13 +13,10 @@ namespace UnityEngine
         public Transform transform { get { return gameObject.transform; } }
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
         public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
-        public bool CompareTag(string aTag) { return gameObject.CompareTag(aTag); }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
         public Component GetComponent(Type aType) { return gameObject.GetComponent(aType); }
         public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool aIncludeInactive = false) { return gameObject.GetComponentInChildren<T>(aIncludeInactive); }
-        public T[] GetComponentsInChildren<T>(bool aIncludeInactive = false) { return gameObject.GetComponentsInChildren<T>(aIncludeInactive); }
-        public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
         public void SendMessage(string aMethod, object aValue = null) { gameObject.SendMessage(aMethod, aValue); }
     }
 
@@ -56,17 +53,10 @@ namespace UnityEngine
         {
             return StartCoroutine((IEnumerator)Engine.Call(this, aMethod));
         }
-        public void StopCoroutine(Coroutine aRoutine) { if (aRoutine != null) aRoutine.Stop(); }
-        public void StopCoroutine(IEnumerator aRoutine) { foreach (var c in coroutines.Where(c => c.routine == aRoutine).ToList()) c.Stop(); }
         public void StopAllCoroutines() { foreach (var c in coroutines.ToList()) c.Stop(); }
 
         public void Invoke(string aMethod, float aTime) { invokes.Add(new Engine.Invocation { method = aMethod, due = Time.time + aTime, repeat = -1 }); }
         public void InvokeRepeating(string aMethod, float aTime, float aRate) { invokes.Add(new Engine.Invocation { method = aMethod, due = Time.time + aTime, repeat = aRate }); }
-        public void CancelInvoke() { invokes.Clear(); }
-        public void CancelInvoke(string aMethod) { invokes.RemoveAll(i => i.method == aMethod); }
-        public bool IsInvoking(string aMethod) { return invokes.Any(i => i.method == aMethod); }
-
-        public static void print(object aMessage) { Debug.Log(aMessage); }
     }
 
     public class Coroutine : YieldInstruction
@@ -90,7 +80,6 @@ namespace UnityEngine
                 case null: return true;
                 case WaitForSeconds w: return Time.time >= resumeAt - 1e-5f;
                 case WaitWhile w: return !w.predicate();
-                case WaitUntil w: return w.predicate();
                 case Coroutine c: return c.done;
                 default: return true;
             }
@@ -111,11 +100,8 @@ namespace UnityEngine
 
     public class YieldInstruction { }
     public class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float aSeconds) { seconds = aSeconds; } }
-    public class WaitForEndOfFrame : YieldInstruction { }
     public sealed class WaitWhile : YieldInstruction { internal Func<bool> predicate; public WaitWhile(Func<bool> aPredicate) { predicate = aPredicate; } }
-    public sealed class WaitUntil : YieldInstruction { internal Func<bool> predicate; public WaitUntil(Func<bool> aPredicate) { predicate = aPredicate; } }
 
-    public enum Space { World, Self }
 
     public class Transform : Component, IEnumerable
     {
@@ -128,9 +114,6 @@ namespace UnityEngine
         internal List<Transform> Children() { return _children; }
         public int childCount { get { return _children.Count; } }
         public Transform GetChild(int aIndex) { return _children[aIndex]; }
-        public int GetSiblingIndex() { return _parent == null ? 0 : _parent._children.IndexOf(this); }
-        public void SetAsLastSibling() { if (_parent != null) { _parent._children.Remove(this); _parent._children.Add(this); } }
-        public void SetAsFirstSibling() { if (_parent != null) { _parent._children.Remove(this); _parent._children.Insert(0, this); } }
         public IEnumerator GetEnumerator() { return _children.ToList().GetEnumerator(); }
         public Transform root { get { return _parent == null ? this : _parent.root; } }
 
@@ -170,10 +153,8 @@ namespace UnityEngine
             set { localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; }
         }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
         public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
 
         public Vector3 TransformPoint(Vector3 aPoint) { return position + rotation * Vector3.Scale(lossyScale, aPoint); }
         public Vector3 InverseTransformPoint(Vector3 aPoint)
@@ -182,16 +163,6 @@ namespace UnityEngine
             Vector3 s = lossyScale;
             return new Vector3(s.x == 0 ? 0 : local.x / s.x, s.y == 0 ? 0 : local.y / s.y, s.z == 0 ? 0 : local.z / s.z);
         }
-        public Vector3 TransformDirection(Vector3 aDirection) { return rotation * aDirection; }
-
-        public void Translate(Vector3 aDelta, Space aSpace = Space.Self) { position += aSpace == Space.Self ? rotation * aDelta : aDelta; }
-        public void Translate(float aX, float aY, float aZ) { Translate(new Vector3(aX, aY, aZ)); }
-        public void Rotate(Vector3 aEuler, Space aSpace = Space.Self)
-        {
-            var q = Quaternion.Euler(aEuler);
-            if (aSpace == Space.Self) localRotation = localRotation * q; else rotation = q * rotation;
-        }
-        public void Rotate(float aX, float aY, float aZ) { Rotate(new Vector3(aX, aY, aZ)); }
         public void RotateAround(Vector3 aPoint, Vector3 aAxis, float aAngle)
         {
             var q = Quaternion.AngleAxis(aAngle, aAxis);

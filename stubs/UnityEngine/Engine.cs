@@ -297,7 +297,7 @@ namespace UnityEngine
                     if (f.IsInitOnly && !engineType) continue;
                     if (t == typeof(Behaviour) && f.Name != "_enabled") continue;
                     if (t == typeof(MonoBehaviour)) continue;
-                    bool serialized = engineType || f.IsPublic || f.IsDefined(typeof(SerializeField), false);
+                    bool serialized = engineType || f.IsPublic;
                     if (!serialized || f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly) continue;
                     f.SetValue(aTo, CopyValue(f.GetValue(aFrom), aMap));
                 }
@@ -322,11 +322,4 @@ namespace UnityEngine
             return aValue;
         }
     }
-
-    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string aHeader) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string aTip) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float aMin, float aMax) { } }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class RequireComponent : Attribute { public RequireComponent(Type aType) { } }
 }

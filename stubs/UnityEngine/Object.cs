@@ -13,7 +13,6 @@ namespace UnityEngine
         string _name = "";
 
         public virtual string name { get { return _name; } set { _name = value; } }
-        public int GetInstanceID() { return id; }
 
         static bool IsNull(Object aObject) { return ReferenceEquals(aObject, null) || aObject.destroyed; }
         public static bool operator ==(Object aLeft, Object aRight)
@@ -33,7 +32,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T aOriginal, Vector3 aPosition, Quaternion aRotation, Transform aParent) where T : Object { return (T)Engine.Clone(aOriginal, aParent, aPosition, aRotation); }
 
         public static void Destroy(Object aObject, float aDelay = 0f) { Engine.Destroy(aObject, aDelay); }
-        public static void DestroyImmediate(Object aObject) { Engine.DestroyNow(aObject); }
         public static void DontDestroyOnLoad(Object aObject)
         {
             var go = aObject as GameObject ?? (aObject as Component)?.gameObject;
@@ -78,7 +76,6 @@ namespace UnityEngine
         public bool activeSelf { get { return _active; } }
         public bool activeInHierarchy { get { return _active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
         public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
-        public GameObject[] children { get { return transform.Children().Select(t => t.gameObject).ToArray(); } }
 
         public void SetActive(bool aValue)
         {
@@ -113,15 +110,6 @@ namespace UnityEngine
             foreach (var child in transform.Children()) found.AddRange(child.gameObject.GetComponentsInChildren<T>(aIncludeInactive));
             return found.ToArray();
         }
-        public T GetComponentInParent<T>()
-        {
-            for (var t = transform; t != null; t = t.parent)
-            {
-                var c = t.gameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default(T);
-        }
 
         public void SendMessage(string aMethod, object aValue = null) { Engine.SendMessage(this, aMethod, aValue == null ? new object[0] : new[] { aValue }); }
 
@@ -137,8 +125,5 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string aTag) { return FindGameObjectsWithTag(aTag).FirstOrDefault(); }
-        public static GameObject FindGameObjectWithTag(string aTag) { return FindWithTag(aTag); }
-        public static GameObject[] FindGameObjectsWithTag(string aTag) { return Engine.SceneObjects().Where(g => g.activeInHierarchy && g.tag == aTag).ToArray(); }
     }
 }

@@ -10,7 +10,7 @@ namespace UnityEngine
         public Color backgroundColor = Color.black;
         public float fieldOfView = 60f;
 
-        public static Camera main { get { return Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera")); } }
+        public static Camera main { get { return Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.tag == "MainCamera"); } }
 
         float Focal { get { return Screen.height / 2f / (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2f); } }
 
@@ -133,8 +133,6 @@ namespace UnityEngine
         }
 
         public AnimationState this[string aName] { get { return States.TryGetValue(aName, out var s) ? s : null; } }
-        public bool isPlaying { get { return _playing != null; } }
-        public bool IsPlaying(string aName) { return _playing != null && _playing.name == aName; }
 
         public bool Play(string aName)
         {
@@ -151,7 +149,6 @@ namespace UnityEngine
         {
             if (_playing == null) Play(aName); else _queued.Enqueue(aName);
         }
-        public void Stop() { _playing = null; _queued.Clear(); }
 
         internal void Tick(float aDeltaTime)
         {

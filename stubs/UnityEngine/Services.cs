@@ -21,7 +21,6 @@ namespace UnityEngine
         public delegate void LogCallback(string aCondition, string aStackTrace, LogType aType);
         public static event LogCallback logMessageReceived;
         internal static void Report(string aCondition, string aStackTrace, LogType aType) { logMessageReceived?.Invoke(aCondition, aStackTrace, aType); }
-        public static void Quit() { Debug.Log("Application.Quit"); }
     }
 
     public static class Debug
