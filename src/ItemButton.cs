@@ -151,7 +151,8 @@ public class ItemButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandler,
 				isOpen = false;
 				targetPos = closedPosition;
 				LineSelection.SetActive(false);
-				currentTarget.SelectedItemEffect.SetActive(false);
+				if (currentTarget != null)
+					currentTarget.SelectedItemEffect.SetActive(false);
 			}
 		}
     }

@@ -138,6 +138,7 @@ public class PhotonManager : Photon.PunBehaviour
         StopAllCoroutines();
         PhotonNetwork.Disconnect();
         this.NetworkConnection.DoneSendingUserInfo.Clear();
+        this.NetworkConnection.userInfos.Clear();
     }
 
     public void StartLocalGame()

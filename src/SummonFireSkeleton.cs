@@ -56,12 +56,12 @@ public class SummonFireSkeleton : Skill
 
         GameObject GO = GameObject.Instantiate(Effect, _owner.transform.position, Quaternion.identity) as GameObject;
         // Init and StartRound run before activation. The position is set again after SetActive,
-        // and the summon is registered in AllHeroes on the owner's team.
+        // and the summon is registered in its owner's team's list.
         GO.GetComponent<Hero>().Init(_owner.Team, Hero.HeroTypeEnum.FIRE_SUMMON);
         GO.GetComponent<Hero>().StartRound();
         GO.SetActive(true);
         GO.transform.position = _owner.transform.position;
-        GameManager.instance.AllHeroes.Add(GO.GetComponent<Hero>());
+        (_owner.Team == 0 ? GameManager.instance.AllHeroes : GameManager.instance.AllEnemieHeroes).Add(GO.GetComponent<Hero>());
 
     }
 }

@@ -57,12 +57,12 @@ public class SummonSkeleton : Skill
         for (int i = 0; i < amountOfSkeletons; i++)
         {
             GameObject GO = GameObject.Instantiate(Effect, _owner.transform.position, Quaternion.identity) as GameObject;
-            // Each copy is initialised on the owner's team and added to AllHeroes.
+            // Each copy is initialised on the owner's team and added to that team's list.
             GO.GetComponent<Hero>().Init(_owner.Team, Hero.HeroTypeEnum.SKELETTON_SUMMON);
             GO.GetComponent<Hero>().StartRound();
             GO.SetActive(true);
             GO.transform.position = _owner.transform.position;
-            GameManager.instance.AllHeroes.Add(GO.GetComponent<Hero>());
+            (_owner.Team == 0 ? GameManager.instance.AllHeroes : GameManager.instance.AllEnemieHeroes).Add(GO.GetComponent<Hero>());
         }
       
 

@@ -36,8 +36,8 @@ public class SuperSpeed : Skill
 
             if(_activeTimer < 0)
             {
-                 // Restores base Speed when the boost expires.
-                 _owner.RoundSpeed =  _owner.Speed;
+                 // Restores the round's speed, item boost included, when the boost expires.
+                 _owner.RoundSpeed =  _originalSpeed;
                  _activeTimer = -1;
                  if(activeEffect != null)
                  {
@@ -67,9 +67,9 @@ public class SuperSpeed : Skill
         // boost gives 8 seconds.
         _CooldownTimer = Cooldown * (1 - boost);
 
-        // The boost multiplies base Speed, so repeated casts do not stack. For example, 2 × 1.5 =
-        // 3.
-        _owner.RoundSpeed = _owner.Speed * SpeedBoost;
+        // The boost multiplies the round's speed saved at its start, so repeated casts do not stack.
+        // For example, 2 × 1.5 = 3.
+        _owner.RoundSpeed = _originalSpeed * SpeedBoost;
 
         _activeTimer = ActiveTimer;
 

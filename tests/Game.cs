@@ -86,7 +86,12 @@ namespace Tests
         public void Dispose()
         {
             Application.logMessageReceived -= OnLog;
+            // No script is left to connect again; the next test starts with Photon disconnected.
             Engine.Reset();
+            PhotonNetwork.Disconnect();
+            var end = DateTime.UtcNow.AddSeconds(3);
+            while (PhotonNetwork.connectionStateDetailed != ClientState.Disconnected && DateTime.UtcNow < end) Reader.Frame();
+            Environment.SetEnvironmentVariable("PHOTON_SERVER", null);
             try { Directory.Delete(Folder, true); } catch (IOException) { }
         }
     }

@@ -47,9 +47,6 @@ namespace Tests
                 Run("scene " + scene + "\nwait 3");
                 Assert.Equal(scene, Scene);
             }
-            PhotonNetwork.Disconnect();
-            Run("wait 0.1");
-            Environment.SetEnvironmentVariable("PHOTON_SERVER", null);
             Assert.Empty(Exceptions());
         }
     }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Norritec.UltimateTextDamage;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Host
@@ -21,6 +22,8 @@ namespace Host
         {
             // Looks down at the board from behind team 0: the board fills the middle of the 1080x1920 screen.
             var camera = Build.MainCamera(new Vector3(0, 10f, -8.5f), new Vector3(52, 0, 0));
+            // First, so that a press on an item is known before the board reads the mouse.
+            Build.Add<EventSystem>("EventSystem");
             var gameManager = Build.Add<GameManager>("GameManager");
             gameManager.playfabPrefb = MenuScenes.PlayFabHandlerPrefab();
             gameManager.StunnedEffect = StunEffect();

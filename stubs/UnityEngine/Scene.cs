@@ -10,7 +10,16 @@ namespace UnityEngine
         public Color backgroundColor = Color.black;
         public float fieldOfView = 60f;
 
-        public static Camera main { get { return Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.tag == "MainCamera"); } }
+        static Camera _main;
+        public static Camera main
+        {
+            get
+            {
+                if (_main == null || !_main.isActiveAndEnabled || _main.tag != "MainCamera")
+                    _main = Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.tag == "MainCamera");
+                return _main;
+            }
+        }
 
         float Focal { get { return Screen.height / 2f / (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2f); } }
 
