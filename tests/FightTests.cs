@@ -239,6 +239,19 @@ namespace Tests
         }
 
         [Fact]
+        public void AnEnemysSummonsJoinItsTeam()
+        {
+            Load("CombatTesting");
+            CombatTestingManager.instance.Level = 4;
+            CombatTestingManager.instance.Team0 = new List<T> { T.WARRIOR_EARTH, T.WARRIOR_EARTH };
+            CombatTestingManager.instance.Team1 = new List<T> { T.MAGE_FIRE, T.SUPPORT_LIGHT };
+            Watch(5, () => !Match.AllEnemieHeroes.Exists(h => h.HeroType > T.NONE));
+            var summons = Object.FindObjectsOfType<Hero>().Where(h => h.HeroType > T.NONE).ToList();
+            Assert.NotEmpty(summons);
+            Assert.All(summons, h => Assert.True(h.Team == 1 && Match.AllEnemieHeroes.Contains(h) && !Match.AllHeroes.Contains(h)));
+        }
+
+        [Fact]
         public void TheSummonsSkillsDoTheirPartAgainstCreeps()
         {
             Open();

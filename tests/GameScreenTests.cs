@@ -364,6 +364,9 @@ namespace Tests
                 Run("wait 0.5");
                 Assert.Equal(hero == 0 ? 3 : 2, BuyWindow.instance.AvalibleReRolls);
                 Assert.Equal(hero == 1, Active("Canvas/ItemManager/Item0"));
+                // Hero 1's item comes before any hero can take it: dragged off and let go, it stays untargeted.
+                if (hero == 1)
+                    Run($"mouse down {At(ItemManager.instance.ItemSlots[0].transform.position)}\nmouse move 540 1800\nmouse up 540 1800");
                 Assert.Equal(hero == 2 ? "4" : "3", Text("Canvas/Gold"));
                 // Hero 3 sells without losing money: every sale pays, not only the first.
                 int gold = Match.CurrentIncome;
@@ -374,6 +377,7 @@ namespace Tests
                 Run("click Canvas/SellHeroWindow/Yes");
                 Assert.Equal(gold - (hero == 3 ? 0 : 1), Match.CurrentIncome);
             }
+            Assert.Empty(Exceptions());
         }
     }
 }
