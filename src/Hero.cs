@@ -944,7 +944,6 @@ public class Hero : Target
             {
                 Destroy(gameObject);
             }
-            return;
         }
 
         if(StartPosition == null)

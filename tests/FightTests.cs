@@ -252,6 +252,36 @@ namespace Tests
         }
 
         [Fact]
+        public void TheSpeedSkillEndsBackAtTheItemsQuickerAttack()
+        {
+            Open();
+            var archer = Match.BuyHero(T.ARCHER_WIND, 0);
+            while (archer.Level < 4) archer.LevelUp();
+            // A Quicker attack item, which goes to the first hero.
+            ItemManager.instance.ItemSlots[0].Init(ItemManager.ITEM_ENUM.ATTACK_SPEEDBOOST, 0.25f, null, "Quicker attack");
+            Run("wait 0.1");
+            archer.StartRound();
+            float quick = archer.Speed / 1.25f;
+            Assert.Equal(quick, archer.RoundSpeed, 3);
+            Run("wait 5.5");
+            Assert.True(archer.RoundSpeed < quick);
+            Run("wait 4");
+            Assert.Equal(quick, archer.RoundSpeed, 3);
+        }
+
+        [Fact]
+        public void AMagesMeteorWaitsForTargetsBetweenFights()
+        {
+            Load("CombatTesting");
+            CombatTestingManager.instance.Level = 3;
+            CombatTestingManager.instance.Team0 = new List<T> { T.MAGE_FIRE, T.WARRIOR_EARTH, T.WARRIOR_EARTH, T.WARRIOR_EARTH };
+            CombatTestingManager.instance.Team1 = new List<T> { T.ARCHER_WIND };
+            Run("wait 21");
+            Assert.Contains(Log, l => l == "Log: Won round 0");
+            Assert.Empty(Exceptions());
+        }
+
+        [Fact]
         public void TheSummonsSkillsDoTheirPartAgainstCreeps()
         {
             Open();

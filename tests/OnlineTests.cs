@@ -64,6 +64,15 @@ namespace Tests
 
             Until(() => Scene == "_GameScreen");
             Assert.False(GameManager.instance.isFightingAi);
+
+            // Back on the menu, a second search shows the other's new name, not the last match's.
+            Ask("scene AppodealDemo\nwait 1\nclick Menu_HeroSelection/ChangeName\ntype Menu_HeroSelection/NamePopup/Field Robin\n"
+                + "click Menu_HeroSelection/NamePopup/OK\nwait 1\nshow", "Menu_HeroSelection/Name: Robin", aOnce: true);
+            Run("scene AppodealDemo");
+            Until(() => PhotonNetwork.connectionStateDetailed == ClientState.ConnectedToMaster);
+            Search();
+            Until(() => Active("Canvas/SearchWindow/Versus"));
+            Assert.Equal("Robin", Text("Canvas/SearchWindow/Versus/Name2"));
             Assert.Empty(Exceptions());
         }
 
