@@ -45,9 +45,7 @@ namespace Host
             {
                 // The menu's connection survives scene loads; a match opened directly makes its own, as leaving the
                 // match clears it (NetworkGameManager.OnDestroy).
-                var connection = Build.Add<NetworkConnection>("NetworkConnection");
-                connection.pv = connection.gameObject.AddComponent<PhotonView>();
-                connection.pv.viewID = 1;
+                MenuScenes.Connection();
             }
 
             // Balancing.LoadJson reads the title data that only PlayFabHandler brings, so it stays off.
@@ -269,12 +267,9 @@ namespace Host
         {
             var menu = Build.Add<Menu_HeroSelection>("Menu_HeroSelection");
             menu.enabled = false;
-            menu.Loading = Build.Object("Loading", menu.transform, false);
-            menu.Loading.AddComponent<LoadingWindow>()._T = Build.Text("Text", menu.Loading.transform);
+            MenuScenes.LoadingAndVersionWindows(menu);
             // A new player's sign-in opens the name popup; a title data of another version, the update window.
             menu.ChanegNamePopup = Build.Object("NamePopup", menu.transform, false);
-            var window = Build.Object("VersionWindow", menu.transform, false).transform;
-            menu.VersionMissmatch = Build.Text("Text", Build.Object("Frame", Build.Object("Panel", window).transform).transform);
         }
 
         /// <summary>The canvas, laid out in screen pixels.</summary>

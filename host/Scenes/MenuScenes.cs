@@ -42,10 +42,8 @@ namespace Host
             gameManager.enabled = false;
             gameManager.playfabPrefb = PlayFabHandlerPrefab();
 
-            var photon = Build.Add<PhotonManager>("PhotonManager");
-            var connection = Build.Add<NetworkConnection>("NetworkConnection");
-            connection.pv = connection.gameObject.AddComponent<PhotonView>();
-            connection.pv.viewID = 1;
+            Build.Add<PhotonManager>("PhotonManager");
+            Connection();
 
             var canvas = Build.Object("Canvas").transform;
             var search = SearchWindow(canvas);
@@ -81,11 +79,7 @@ namespace Host
             menu.ChanegNameText = Build.Text("Field", menu.ChanegNamePopup.transform);
             Build.Button("OK", menu.ChanegNamePopup.transform, menu.UpdateName);
 
-            menu.Loading = Build.Object("Loading", m, false);
-            menu.Loading.AddComponent<LoadingWindow>()._T = Build.Text("Text", menu.Loading.transform);
-
-            var versionWindow = Build.Object("VersionWindow", m, false);
-            menu.VersionMissmatch = Build.Text("Text", Build.Object("Frame", Build.Object("Panel", versionWindow.transform).transform).transform, "A new version is out: please update.");
+            LoadingAndVersionWindows(menu);
 
             menu.WinLoseScreen = Build.Object("WinLose", m, false);
             menu.WinLoseScreen_Vicotry = Build.Text("Victory", menu.WinLoseScreen.transform, "Victory!").gameObject;
@@ -93,6 +87,23 @@ namespace Host
             Build.Button("Close", menu.WinLoseScreen.transform, () => menu.WinLoseScreen.SetActive(false));
 
             menu.SerachWindow = search;
+        }
+
+        /// <summary>NetworkConnection with its PhotonView, the same view id on every client.</summary>
+        public static void Connection()
+        {
+            var connection = Build.Add<NetworkConnection>("NetworkConnection");
+            connection.pv = connection.gameObject.AddComponent<PhotonView>();
+            connection.pv.viewID = 1;
+        }
+
+        /// <summary>The loading overlay with its dots, and the update window three levels above its text.</summary>
+        public static void LoadingAndVersionWindows(Menu_HeroSelection aMenu)
+        {
+            aMenu.Loading = Build.Object("Loading", aMenu.transform, false);
+            aMenu.Loading.AddComponent<LoadingWindow>()._T = Build.Text("Text", aMenu.Loading.transform);
+            var versionWindow = Build.Object("VersionWindow", aMenu.transform, false);
+            aMenu.VersionMissmatch = Build.Text("Text", Build.Object("Frame", Build.Object("Panel", versionWindow.transform).transform).transform);
         }
 
         static SearchingForOpponent SearchWindow(Transform aCanvas)
