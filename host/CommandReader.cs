@@ -96,9 +96,10 @@ namespace Host
             var go = Find(aPath);
             if (go == null) { _output.WriteLine("nothing active at " + aPath); return; }
             var data = new PointerEventData { position = Camera.main == null ? Vector2.zero : (Vector2)Camera.main.WorldToScreenPoint(go.transform.position) };
-            foreach (var h in go.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
-            foreach (var h in go.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
-            go.GetComponent<Button>()?.onClick.Invoke();
+            // Each event as the event system sends it: what a handler throws is logged.
+            foreach (var h in go.GetComponents<IPointerDownHandler>()) Engine.Guard(() => h.OnPointerDown(data));
+            foreach (var h in go.GetComponents<IPointerUpHandler>()) Engine.Guard(() => h.OnPointerUp(data));
+            Engine.Guard(() => go.GetComponent<Button>()?.onClick.Invoke());
         }
 
         public static string PathOf(Transform aTransform)

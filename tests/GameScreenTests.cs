@@ -102,6 +102,13 @@ namespace Tests
             }
             Assert.True(bought > 0 && refused > 0);
             Assert.All(Match.AllHeroes, h => Assert.True(h.StartPosition.isOccupied && h.transform.position == h.StartPosition.transform.position));
+
+            // On a full board the tap's exception is logged, as the event system does, and the next command runs.
+            Board.instance.AllWaypoints.ForEach(w => w.isOccupied = true);
+            Match.CurrentIncome = 9;
+            Run("click Canvas/BuyWindow/Slot" + BuyWindow.instance.AllSlots.FindIndex(s => s.gameObject.activeSelf) + "\nclick Canvas/BuyWindow/Close");
+            Assert.StartsWith("Exception: ArgumentOutOfRangeException", Exceptions().First());
+            Assert.False(Active("Canvas/BuyWindow"));
         }
 
         [Fact]

@@ -237,7 +237,8 @@ namespace UnityEngine
             foreach (var m in aObject.components.OfType<MonoBehaviour>().ToList()) Call(m, aName, aArgs);
         }
 
-        static void Guard(Action aAction)
+        /// <summary>Runs aAction as Unity runs a script's code: an exception is logged and the game goes on.</summary>
+        public static void Guard(Action aAction)
         {
             try { aAction(); }
             catch (Exception e) { Debug.LogException(e); }
