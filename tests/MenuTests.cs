@@ -157,6 +157,16 @@ namespace Tests
         }
 
         [Fact]
+        public void TheGameScreenAppliesTheBalancingDataTheMenuHolds()
+        {
+            ToMenu();
+            Balancing.BalancingData["BalancingStats"] = Balancing.BalancingData["BalancingStats"].Replace("\"RoundTime\":25", "\"RoundTime\":40");
+            Run("click Menu_HeroSelection/Play\nwait 2");
+            Assert.Equal("_GameScreen", Scene);
+            Assert.InRange(int.Parse(Text("Canvas/Time")), 35, 40);
+        }
+
+        [Fact]
         public void ALockedHeroOpensTheShopInsteadOfASearch()
         {
             ToMenu();

@@ -48,8 +48,9 @@ namespace Host
                 MenuScenes.Connection();
             }
 
-            // Balancing.LoadJson reads the title data that only PlayFabHandler brings, so it stays off.
-            Build.Add<OfflineData>("OfflineData").enabled = false;
+            // Balancing.LoadJson reads the title data that PlayFabHandler brings at sign-in: off only when the screen
+            // is opened before that.
+            Build.Add<OfflineData>("OfflineData").enabled = Balancing.BalancingData != null;
             gameManager.textManagerInstance = TextDamage(camera);
             LoadingOverlay();
             BuildCanvas(gameManager);
