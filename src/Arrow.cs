@@ -25,8 +25,9 @@ public class Arrow : MonoBehaviour
         }
 
         Vector3 PathToTarget = (Target.transform.position + new Vector3(0f, 0.5f, 0f) - transform.position);
-        // Moves 4 units per second, with the same 0.1 unit hit radius as the fireball.
-        transform.position += PathToTarget.normalized * Time.deltaTime * 4f;
+        // Moves 4 units per second, never past the point, with the same 0.1 unit hit radius as the
+        // fireball.
+        transform.position += PathToTarget.normalized * Mathf.Min(Time.deltaTime * 4f, PathToTarget.magnitude);
 
         if (Vector3.Distance(transform.position, Target.transform.position + new Vector3(0f, 0.5f, 0f)) < 0.1f)
         {

@@ -121,8 +121,14 @@ public class BuyWindow : MonoBehaviour
 				return;
 			}
 		}
-		// Each deal uses four cards. Once the 64 are gone, this throws because the deck is never
-		// refilled.
+		// Each deal uses four cards. Once the 64 are gone, Start fills and shuffles a new deck and
+		// deals from it.
+		if (AllCards.Count == 0)
+		{
+			hasInit = false;
+			Start();
+			return;
+		}
 		AllSlots[0].SetSlot(AllCards[0]);
 		AllCards.RemoveAt(0);
 		AllSlots[1].SetSlot(AllCards[0]);

@@ -149,6 +149,15 @@ public class Creep : Target
         // seconds of that, about 1.2 units down.
         if (isDead)
         {
+            // A creep that died stunned gets its animation speed back, so its death plays.
+            if (AnimLegacy != null)
+            {
+                AnimLegacy["Dead"].speed = 1;
+            }
+            if (AnimController != null)
+            {
+                AnimController.speed = 1;
+            }
             if (GameManager.instance.RounndIsLive == false)
             {
                 destroyTimer += Time.deltaTime;
@@ -282,11 +291,9 @@ public class Creep : Target
     /// </summary>
     public void AiWarrior()
     {
-        if (GameManager.instance.AllHeroes.Count > 0)
+        Hero MyTarget = GetClosestTarget();
+        if (MyTarget != null)
         {
-            // GetClosestTarget returns null when every hero in the list is dead, even though the
-            // count check passed.
-            Hero MyTarget = GetClosestTarget();
             if (Vector3.Distance(this.transform.position, MyTarget.transform.position) > 0.95f)
             {
                 Play("Run");
@@ -327,7 +334,11 @@ public class Creep : Target
         Hero MyTarget = GetClosestTarget();
         if(CreatureType == CreepTypeEnum.WARRIOR || CreatureType == CreepTypeEnum.GIANT)
         {
-            MyTarget.OnHit(Damage, false);
+            // The last hero may have fallen since the swing began: the blow then hits nobody.
+            if (MyTarget != null)
+            {
+                MyTarget.OnHit(Damage, false);
+            }
             hitCooldown = Speed;
         }
 
@@ -579,12 +590,17 @@ public class Creep : Target
     float stuneTime = -1f;
 
     /// <summary>
-    /// A new stun replaces the remaining time instead of adding to it. Keeps the effect object so
-    /// it can be broken when the stun ends or the creep dies.
+    /// A new stun replaces the remaining time instead of adding to it, and its effect replaces the
+    /// earlier one, which is destroyed. Keeps the effect object so it can be broken when the stun
+    /// ends or the creep dies.
     /// </summary>
     public override void Stun(float aTime, GameObject aStunnEffect = null)
     {
         stuneTime = aTime;
+        if (activeStunnEffect != null)
+        {
+            Destroy(activeStunnEffect);
+        }
 
         Transform dObj = this.transform.Find("DamageNumber");
 

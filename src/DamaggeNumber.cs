@@ -17,15 +17,13 @@ public class DamaggeNumber : MonoBehaviour
 
     void Update()
     {
-        // A critical hit that is not damage over time also runs the else branch, so it rises at
-        // twice the speed and fades twice as fast.
         if(isCrit == true)
         {
             this.transform.position += new Vector3(0, 1, 0) * Time.deltaTime * 35f;
             txtObj.color = new Color(aCriticalColor.r, aCriticalColor.g, aCriticalColor.b, currentALPHA);
             currentALPHA -= Time.deltaTime * 1.1f;
         }
-        if(isDot == true)
+        else if(isDot == true)
         {
             this.transform.position += new Vector3(0, 1, 0) * Time.deltaTime * 35f;
             txtObj.color = new Color(aDotColor.r, aDotColor.g, aDotColor.b, currentALPHA);

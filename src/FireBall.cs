@@ -24,10 +24,17 @@ public class FireBall : MonoBehaviour
 
     void Update()
     {
+        // A target destroyed in flight leaves nothing to hit.
+        if (Target == null)
+        {
+            Destroy(this.gameObject);
+            return;
+        }
+
         Vector3 PathToTarget = (Target.transform.position + new Vector3(0f, 0.5f, 0f) - transform.position);
-        // Moves 4 units per second. The hit check uses a 0.1 unit radius, so one frame's step must
-        // stay short enough not to skip past it.
-        transform.position += PathToTarget.normalized * Time.deltaTime * 4f;
+        // Moves 4 units per second, and never past the point, so a long frame cannot skip the
+        // 0.1 unit hit radius.
+        transform.position += PathToTarget.normalized * Mathf.Min(Time.deltaTime * 4f, PathToTarget.magnitude);
 
         if (Vector3.Distance(transform.position, Target.transform.position + new Vector3(0f, 0.5f, 0f)) < 0.1f)
         {

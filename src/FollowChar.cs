@@ -82,6 +82,7 @@ public class FollowChar : MonoBehaviour {
 			h2.color = new Color (h2.color.r, h2.color.g, h2.color.b, 0f);
 			h3.color = new Color (h3.color.r, h3.color.g, h3.color.b, 0f);
             i.SetActive(false);
+            return;
         }
 		// Screen-space position from the branch that matched, or the screen origin if none
 		// matched.

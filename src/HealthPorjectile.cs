@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 public class HealthPorjectile : MonoBehaviour
@@ -21,10 +22,17 @@ public class HealthPorjectile : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+        // A target destroyed in flight leaves nothing to heal.
+        if (Target == null)
+        {
+            Destroy(this.gameObject);
+            return;
+        }
+
         Vector3 dir = Target.transform.position + new Vector3(0f, 0.5f, 0f) - this.transform.position;
-        // Moves 4 units per second; at 60 fps that is about 0.067 per frame, under the 0.1 arrival
-        // radius, so the shot cannot step past it.
-        this.transform.position += dir.normalized  * Time.deltaTime * 4f;
+        // Moves 4 units per second and never past the point, so however long the frame, the shot
+        // cannot step past the 0.1 arrival radius.
+        this.transform.position += dir.normalized  * Mathf.Min(Time.deltaTime * 4f, dir.magnitude);
 
         // Aims and tests against a point 0.5 above the target's pivot, so the shot lands on the
         // body, not at the feet.
@@ -60,11 +68,13 @@ public class HealthPorjectile : MonoBehaviour
                             }
                         }
 
-                        for (int j = 0; j < GameManager.instance.AllEnemieHeroes.Count; j++)
+                        // The heroes of the other team than the healer's.
+                        List<Hero> enemies = Owner.Team == 0 ? GameManager.instance.AllEnemieHeroes : GameManager.instance.AllHeroes;
+                        for (int j = 0; j < enemies.Count; j++)
                         {
-                            if (Vector3.Distance(GameManager.instance.AllEnemieHeroes[j].transform.position, Target.transform.position) < 2.5f)
+                            if (Vector3.Distance(enemies[j].transform.position, Target.transform.position) < 2.5f)
                             {
-                                GameManager.instance.AllEnemieHeroes[j].OnHit(skill.Damage, false, false, true, null);
+                                enemies[j].OnHit(skill.Damage, false, false, true, null);
                             }
                         }
                     }

@@ -366,10 +366,9 @@ public class Hero : Target
         {
             bool isCritical = false;
             bool aIsDot = false;
-            // Range(0, 100) gives 0..99 and the check is <=, so RoundCritical 0 still crits on a
-            // roll of 0, and 99 or more always crits. Warriors, archers and mages all use this
-            // same test.
-            if (UnityEngine.Random.Range(0, 100) <= RoundCritical)
+            // Range(0, 100) gives 0..99 and the check is <, so RoundCritical 0 never crits and 100
+            // or more always crits. Warriors, archers and mages all use this same test.
+            if (UnityEngine.Random.Range(0, 100) < RoundCritical)
             {
                 isCritical = true;
             }
@@ -382,7 +381,7 @@ public class Hero : Target
                 target.StartDOT(2, 5, fireDamageAttack.Effect3);
             }
 
-            target.OnHit(RoundDamage * attackModifier, isCritical, aIsDot);
+            target.OnHit(RoundDamage * attackModifier, isCritical, aIsDot, true, gameObject);
             // Life steal is based on the raw outgoing damage, before the target's crit and matchup
             // factors, and it heals even when the target blocks.
             Heal(RoundDamage * attackModifier * lifeGain);
@@ -415,7 +414,7 @@ public class Hero : Target
                 newArrow.GetComponent<Arrow>().Damage = RoundDamage * attackModifier;
                 newArrow.GetComponent<Arrow>().owner = gameObject;
 
-                if (UnityEngine.Random.Range(0, 100) <= RoundCritical)
+                if (UnityEngine.Random.Range(0, 100) < RoundCritical)
                 {
                     newArrow.GetComponent<Arrow>().isCritical = true;
                 }
@@ -451,7 +450,7 @@ public class Hero : Target
             newFireBall.GetComponent<FireBall>().owner = gameObject;
             hitCooldown = RoundSpeed;
 
-            if (UnityEngine.Random.Range(0, 100) <= RoundCritical)
+            if (UnityEngine.Random.Range(0, 100) < RoundCritical)
             {
                 newFireBall.GetComponent<FireBall>().isCritical = true;
             }
@@ -1308,11 +1307,15 @@ public class Hero : Target
     GameObject activeStunnEffect;
     /// <summary>
     /// A new stun replaces the remaining time and the tracked effect. An earlier effect object is
-    /// no longer referenced here.
+    /// destroyed.
     /// </summary>
     public override void Stun(float aTime, GameObject aStunnEffect = null)
     {
         stuneTime = aTime;
+        if (activeStunnEffect != null)
+        {
+            Destroy(activeStunnEffect);
+        }
 
         var n = transform.Find("DamageNumber");
         string t = "default";

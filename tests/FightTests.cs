@@ -144,7 +144,7 @@ namespace Tests
         [Fact]
         public void AVersusRoundAgainstTheComputerIsFoughtWithBlowsProjectilesMatchupsBlocksStunsAndBurns()
         {
-            Random.InitState(2);
+            Random.InitState(5);
             Open();
             // The creep rounds are lost at once with no hero; round 2 is the first against the computer.
             Run("click Canvas/ReadyButton\nwait 0.1\nclick Canvas/ReadyButton\nwait 0.1");
@@ -239,7 +239,7 @@ namespace Tests
         }
 
         [Fact]
-        public void AnEnemysSummonsJoinItsTeam()
+        public void AnEnemysSummonsJoinItsTeamAndItsHealsHurtThePlayersHeroes()
         {
             Load("CombatTesting");
             CombatTestingManager.instance.Level = 4;
@@ -249,6 +249,30 @@ namespace Tests
             var summons = Object.FindObjectsOfType<Hero>().Where(h => h.HeroType > T.NONE).ToList();
             Assert.NotEmpty(summons);
             Assert.All(summons, h => Assert.True(h.Team == 1 && Match.AllEnemieHeroes.Contains(h) && !Match.AllHeroes.Contains(h)));
+
+            // The heal damage of its healer hits the player's heroes beside the healed one, never its own team.
+            Watch(10, () => Match.RounndIsLive);
+            var heals = _hits.Where(h => h.Kind == "Heal" && h.Owner.Team == 1).Select(h => h.Time).ToList();
+            Assert.Contains(_texts, x => heals.Contains(x.Time) && x.Text == "6" && x.Unit is Hero e && e.Team == 0);
+            Assert.DoesNotContain(_texts, x => heals.Contains(x.Time) && x.Text == "6" && x.Unit is Hero e && e.Team == 1);
+        }
+
+        [Fact]
+        public void AWarriorsBlowsAtAMageAndAnArcherLandAtTheirMatchups()
+        {
+            Load("CombatTesting");
+            CombatTestingManager.instance.Level = 1;
+            CombatTestingManager.instance.Team0 = new List<T> { T.WARRIOR_EARTH };
+            CombatTestingManager.instance.Team1 = new List<T> { T.MAGE_FIRE, T.ARCHER_WIND };
+            Hero warrior = null;
+            Watch(30, () => (warrior = warrior ?? Match.AllHeroes.FirstOrDefault()) == null || Match.RounndIsLive);
+            var blows = _texts.Where(x => x.Unit is Hero h && h.Team == 1).ToList();
+            Assert.NotEmpty(blows);
+            Assert.All(blows, x =>
+            {
+                float matchup = Matchup(((Hero)x.Unit).HeroType, T.WARRIOR_EARTH);
+                Assert.Contains(x.Text, new[] { (int)(warrior.RoundDamage * matchup), (int)(warrior.RoundDamage * 1.3f * matchup) }.Select(n => n.ToString()));
+            });
         }
 
         [Fact]
