@@ -186,11 +186,16 @@ public class PlayFabHandler : MonoBehaviour
     private void OnLoginFailure(PlayFabError error)
     {
         Debug.LogError("Playfab Login Failure: " + error.GenerateErrorReport());
+        Menu_HeroSelection.instance.CloseLoading();
 
         if (GameManager.instance.inTestScene)
         {
-            Menu_HeroSelection.instance.CloseLoading();
             CombatTestingManager.instance.FinsihedLoading();
+        }
+        else
+        {
+            // Signs in again a little later, as the connection may be back by then.
+            Invoke("Connect", 5f);
         }
     }
 
@@ -589,7 +594,8 @@ public class PlayFabHandler : MonoBehaviour
             {
                 hasConnected = true;
                 Menu_HeroSelection.instance.CloseLoading();
-                if (result.Data == null || result.Data.Count == 0)
+                // An account with no data yet gets the default of each missing value, as a new one.
+                if (result.Data == null)
                 {
                     Debug.LogError("No user data available");
                 }
@@ -649,6 +655,9 @@ public class PlayFabHandler : MonoBehaviour
             error =>
             {
                 Debug.LogError("Got error retrieving user data:\n" + error.ErrorMessage);
+                // Asks again a little later; the data and the balancing come with the answer.
+                Menu_HeroSelection.instance.CloseLoading();
+                Invoke("LoadUserData", 5f);
             });
     }
 

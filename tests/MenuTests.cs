@@ -53,6 +53,37 @@ namespace Tests
         }
 
         [Fact]
+        public void ASignInOrADataLoadThatFailsClosesTheLoadingAndIsTriedAgainLater()
+        {
+            // No connection: a file stands where the store's folder would be.
+            string store = Path.Combine(Folder, "store"), offline = Path.Combine(Folder, "offline", "store");
+            File.WriteAllText(Path.Combine(Folder, "offline"), "");
+            System.Environment.SetEnvironmentVariable("PLAYFAB_STORE", offline);
+            Balancing.BalancingData = null;
+            Load("AppodealDemo");
+            Run("wait 1");
+            Assert.Contains(Log, l => l.StartsWith("Error: Playfab Login Failure"));
+            Assert.False(Active("Menu_HeroSelection/Loading"));
+            System.Environment.SetEnvironmentVariable("PLAYFAB_STORE", store);
+            Run("wait 5");
+            Assert.True(Active("Menu_HeroSelection/NamePopup"));
+            Assert.NotNull(Balancing.BalancingData);
+
+            // The connection drops between the sign-in and the player's data.
+            Restart("AppodealDemo");
+            System.Environment.SetEnvironmentVariable("PLAYFAB_STORE", offline);
+            Balancing.BalancingData = null;
+            Run("wait 1");
+            Assert.Contains(Log, l => l.StartsWith("Error: Got error retrieving user data"));
+            Assert.False(Active("Menu_HeroSelection/Loading"));
+            System.Environment.SetEnvironmentVariable("PLAYFAB_STORE", store);
+            Run("wait 5");
+            Assert.Equal("Player", PlayFabHandler.instance.myData.Name);
+            Assert.NotNull(Balancing.BalancingData);
+            Assert.False(Active("Menu_HeroSelection/Loading"));
+        }
+
+        [Fact]
         public void TooShortANameIsRefusedAndTheOldOneStays()
         {
             Load("AppodealDemo");

@@ -158,8 +158,9 @@ namespace PlayFab
                 }
                 result = aWork();
             }
-            catch (Refused e)
+            catch (Exception e) when (e is Refused || e is IOException)
             {
+                // A store that can't be reached answers as a server that can't be reached: with an error.
                 error = new PlayFabError { ErrorMessage = e.Message };
             }
             Engine.RunOnMainThread(() =>
