@@ -109,9 +109,8 @@ public class NetworkSkeletton : MonoBehaviour
         // remaining distance to the target (20/60). Rotation uses half that rate.
         transform.position = Vector3.Lerp(transform.position, TargetPostiion, Time.deltaTime * 20);
         Vector3 euler = new Vector3(transform.rotation.eulerAngles.x, TargetRotation, transform.rotation.eulerAngles.z);
-        // Lerping Euler angles does not wrap. Going from 350° to 10° turns the long way, through
-        // 180°.
-        euler = Vector3.Lerp(transform.rotation.eulerAngles, euler, Time.deltaTime * 10);
+        // The angle is lerped the short way round: going from 350° to 10° turns through 0°.
+        euler.y = Mathf.LerpAngle(transform.rotation.eulerAngles.y, TargetRotation, Time.deltaTime * 10);
         transform.rotation = Quaternion.Euler(euler);
     }
 

@@ -147,6 +147,8 @@ public class PhotonManager : Photon.PunBehaviour
         if (_clickedFightAI) return;
 
         _clickedFightAI = true;
+        // The search stops at once, so it joins or makes no room beside the local game.
+        StopAllCoroutines();
         StartCoroutine(StartLocalGameInternal());
     }
 
@@ -396,9 +398,10 @@ public class PhotonManager : Photon.PunBehaviour
 
     private IEnumerator AttemptJoinRandomRoom()
     {
-        _state = MatchMakingState.JoiningRoom;
+        // Friend mode sends no join, so it does not wait for one.
         if (!_playWithFriend)
         {
+            _state = MatchMakingState.JoiningRoom;
             // Try to join the a random room
             var sqlQuery = "(C0 BETWEEN " + MinMatchmakingScore + " AND " + MaxMatchmakingScore + ")";
 

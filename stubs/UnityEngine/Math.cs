@@ -150,6 +150,12 @@ namespace UnityEngine
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
         public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
         public static float Repeat(float t, float length) { return Clamp(t - (float)Math.Floor(t / length) * length, 0f, length); }
+        /// <summary>Lerp of angles in degrees, the short way round.</summary>
+        public static float LerpAngle(float a, float b, float t)
+        {
+            float delta = Repeat(b - a, 360f);
+            return a + (delta > 180f ? delta - 360f : delta) * Clamp01(t);
+        }
     }
 
     public static class Random
