@@ -149,15 +149,6 @@ public class Creep : Target
         // seconds of that, about 1.2 units down.
         if (isDead)
         {
-            // A creep that died stunned gets its animation speed back, so its death plays.
-            if (AnimLegacy != null)
-            {
-                AnimLegacy["Dead"].speed = 1;
-            }
-            if (AnimController != null)
-            {
-                AnimController.speed = 1;
-            }
             if (GameManager.instance.RounndIsLive == false)
             {
                 destroyTimer += Time.deltaTime;
@@ -529,6 +520,15 @@ public class Creep : Target
         if (Health <= 0)
         {
             Play("Dead");
+            // A creep that dies stunned gets its animation speed back, so its death plays.
+            if (AnimLegacy != null)
+            {
+                AnimLegacy["Dead"].speed = 1;
+            }
+            if (AnimController != null)
+            {
+                AnimController.speed = 1;
+            }
             isDead = true;
             GameManager.instance.AllCreeps.Remove(this);
 
