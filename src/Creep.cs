@@ -137,8 +137,8 @@ public class Creep : Target
 
         // Needs a "Canvas" object with a "gameelements" child, otherwise Find returns null and
         // this throws.
-        GameObject hpBackup = Instantiate(HeroesFactory.instance.HpBarPrefab, GameObject.Find("Canvas").transform.Find("gameelements"));
-        hpBar = hpBackup.GetComponent<FollowChar>();
+        GameObject newHpBar = Instantiate(HeroesFactory.instance.HpBarPrefab, GameObject.Find("Canvas").transform.Find("gameelements"));
+        hpBar = newHpBar.GetComponent<FollowChar>();
         hpBar.obj = this.gameObject;
         hpBar.SetLevel(Level);
     }
@@ -357,10 +357,10 @@ public class Creep : Target
         {
             if (MyTarget != null)
             {
-                GameObject myArrow = Instantiate(FireBallPrefab, transform.position + new Vector3(0, 0.5f, 0), Quaternion.identity);
-                FireBall myArrowAfterInit = myArrow.GetComponent<FireBall>();
-                myArrowAfterInit.Target = MyTarget.gameObject;
-                myArrowAfterInit.Damage = Damage;
+                GameObject myFireBall = Instantiate(FireBallPrefab, transform.position + new Vector3(0, 0.5f, 0), Quaternion.identity);
+                FireBall myFireBallAfterInit = myFireBall.GetComponent<FireBall>();
+                myFireBallAfterInit.Target = MyTarget.gameObject;
+                myFireBallAfterInit.Damage = Damage;
 
                 hitCooldown = Speed;
             }
@@ -458,7 +458,7 @@ public class Creep : Target
     public Hero GetClosestTarget()
     {
         float minDist = 9999f;
-        int Target = -1;
+        int closestIndex = -1;
         for (int i = 0; i < GameManager.instance.AllHeroes.Count; i++)
         {
             if (GameManager.instance.AllHeroes[i].isDead == false)
@@ -467,15 +467,15 @@ public class Creep : Target
                 if (myDist < minDist)
                 {
                     minDist = myDist;
-                    Target = i;
+                    closestIndex = i;
                 }
             }
         }
-        if (Target == -1)
+        if (closestIndex == -1)
         {
             return null;
         }
-        return (GameManager.instance.AllHeroes[Target]);
+        return (GameManager.instance.AllHeroes[closestIndex]);
     }
 
     public override void OnHit(float aDamage, bool aCritical = false, bool isDOT = false, bool aShouldShowDmgNumber = true, GameObject aOwner = null)
@@ -566,7 +566,7 @@ public class Creep : Target
 
         if(aShouldShowDmgNumber)
         {
-            Transform dObj = this.transform.Find("DamageNumber");
+            Transform numberAnchor = this.transform.Find("DamageNumber");
 
             string style = "default";
             if (aCritical)
@@ -580,7 +580,7 @@ public class Creep : Target
             }
 
             // Shows the damage after boost and critical, cut off toward zero to an integer.
-            GameManager.instance.textManagerInstance.Add(((int)(aDamage * critical)).ToString(), dObj, style);
+            GameManager.instance.textManagerInstance.Add(((int)(aDamage * critical)).ToString(), numberAnchor, style);
         }
        
 
@@ -602,10 +602,10 @@ public class Creep : Target
             Destroy(activeStunnEffect);
         }
 
-        Transform dObj = this.transform.Find("DamageNumber");
+        Transform numberAnchor = this.transform.Find("DamageNumber");
 
         string style = "default";
-        GameManager.instance.textManagerInstance.Add("Stunned", dObj, style);
+        GameManager.instance.textManagerInstance.Add("Stunned", numberAnchor, style);
         activeStunnEffect = aStunnEffect;
     }
 

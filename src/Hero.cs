@@ -128,8 +128,8 @@ public class Hero : Target
         transform.position = StartPosition.transform.position;
         this.gameObject.SetActive(true);
 
-        var aHpBar = GameObject.Instantiate(HeroesFactory.instance.HpBarPrefab, GameObject.Find("Canvas").transform.Find("gameelements"));
-        hpBar = aHpBar.GetComponent<FollowChar>();
+        var newHpBar = GameObject.Instantiate(HeroesFactory.instance.HpBarPrefab, GameObject.Find("Canvas").transform.Find("gameelements"));
+        hpBar = newHpBar.GetComponent<FollowChar>();
         hpBar.obj = gameObject;
 
 
@@ -365,7 +365,7 @@ public class Hero : Target
         if (HeroType == HeroTypeEnum.WARRIOR_EARTH)
         {
             bool isCritical = false;
-            bool aIsDot = false;
+            bool isDot = false;
             // Range(0, 100) gives 0..99 and the check is <, so RoundCritical 0 never crits and 100
             // or more always crits. Warriors, archers and mages all use this same test.
             if (UnityEngine.Random.Range(0, 100) < RoundCritical)
@@ -381,7 +381,7 @@ public class Hero : Target
                 target.StartDOT(2, 5, fireDamageAttack.Effect3);
             }
 
-            target.OnHit(RoundDamage * attackModifier, isCritical, aIsDot, true, gameObject);
+            target.OnHit(RoundDamage * attackModifier, isCritical, isDot, true, gameObject);
             // Life steal is based on the raw outgoing damage, before the target's crit and matchup
             // factors, and it heals even when the target blocks.
             Heal(RoundDamage * attackModifier * lifeGain);
@@ -399,8 +399,8 @@ public class Hero : Target
 
             if (Random.Range(0, 100) < RoundStunOnAttackChance)
             {
-                GameObject myNewCube = Instantiate(GameManager.instance.StunnedEffect, target.transform.position, Quaternion.identity);
-                target.Stun(1.5f, myNewCube);
+                GameObject stunnEffect = Instantiate(GameManager.instance.StunnedEffect, target.transform.position, Quaternion.identity);
+                target.Stun(1.5f, stunnEffect);
             }
         }
 
@@ -865,20 +865,20 @@ public class Hero : Target
             return this;
         }
 
-        int j;
+        int missingHealth;
         // The comparison is strict and starts at 0, so allies missing less than 1 point are never
         // chosen. When several are tied, the first in the list wins.
-        int lowestHealth = 0;
+        int mostMissingHealth = 0;
         int lowestIndex = -1;
         for (int i = 0; i < heros.Count; i++)
         {
             if (!heros[i].isDead && (int)heros[i].RoundHealth != (int)heros[i].Health)
             {
-               j = (int)heros[i].Health - (int)heros[i].RoundHealth;
+               missingHealth = (int)heros[i].Health - (int)heros[i].RoundHealth;
 
-                if (j > lowestHealth)
+                if (missingHealth > mostMissingHealth)
                 {
-                    lowestHealth = j;
+                    mostMissingHealth = missingHealth;
                     lowestIndex = i;
                 }
             }
@@ -1009,14 +1009,14 @@ public class Hero : Target
         {
             if (Skills[i].GetComponent<Sheild_MaxAttackers>() != null)
             {
-                var tempSkill = Skills[i].GetComponent<Sheild_MaxAttackers>();
-                if (tempSkill.IsActivated)
+                var shield = Skills[i].GetComponent<Sheild_MaxAttackers>();
+                if (shield.IsActivated)
                 {
-                    if (UnityEngine.Random.Range(0, 100) < tempSkill.BlockChance || _blockTimer > 0)
+                    if (UnityEngine.Random.Range(0, 100) < shield.BlockChance || _blockTimer > 0)
                     {
-                        var n = transform.Find("DamageNumber");
-                        string t = "default";
-                        GameManager.instance.textManagerInstance.Add("Blocked", n, t);
+                        var numberAnchor = transform.Find("DamageNumber");
+                        string style = "default";
+                        GameManager.instance.textManagerInstance.Add("Blocked", numberAnchor, style);
                         return;
                     }
 
@@ -1046,7 +1046,7 @@ public class Hero : Target
         // Matchup factor for this hit. It is set only when aOwner is a Hero, so projectiles or DOT
         // ticks that pass no owner always land at factor 1. When several rules match, the last
         // assignment wins.
-        float amplicfyImagePopup = 1;
+        float matchupFactor = 1;
         if (aOwner != null)
         {
             if (aOwner.GetComponent<Hero>() != null)
@@ -1063,27 +1063,27 @@ public class Hero : Target
                     }
                     if (UnityEngine.Random.Range(0, 100) < defenseChance)
                     {
-                        var n2 = transform.Find("DamageNumber");
-                        string t2 = "default";
-                        GameManager.instance.textManagerInstance.Add("Blocked", n2, t2);
+                        var numberAnchor = transform.Find("DamageNumber");
+                        string style = "default";
+                        GameManager.instance.textManagerInstance.Add("Blocked", numberAnchor, style);
                         return;
                     }
                 }
 
                 if (HeroType == HeroTypeEnum.WARRIOR_EARTH && aOwner.GetComponent<Hero>().HeroType == HeroTypeEnum.MAGE_FIRE)
                 {
-                    amplicfyImagePopup = 1.7f;
+                    matchupFactor = 1.7f;
                 }
                 
                 if (HeroType == HeroTypeEnum.MAGE_FIRE)
                 {
                     if (aOwner.GetComponent<Hero>().HeroType == HeroTypeEnum.WARRIOR_EARTH)
                     {
-                        amplicfyImagePopup = 0.51f;
+                        matchupFactor = 0.51f;
                     }
                     if (aOwner.GetComponent<Hero>().HeroType == HeroTypeEnum.ARCHER_WIND)
                     {
-                        amplicfyImagePopup = 0.7f;
+                        matchupFactor = 0.7f;
                     }
                 }
 
@@ -1091,26 +1091,26 @@ public class Hero : Target
                 {
                     if (aOwner.GetComponent<Hero>().HeroType == HeroTypeEnum.MAGE_FIRE)
                     {
-                        amplicfyImagePopup = 0.35f;
+                        matchupFactor = 0.35f;
                     }
                     if (aOwner.GetComponent<Hero>().HeroType == HeroTypeEnum.WARRIOR_EARTH)
                     {
-                        amplicfyImagePopup = 0.7f;
+                        matchupFactor = 0.7f;
                     }
                     if (aOwner.GetComponent<Hero>().HeroType == HeroTypeEnum.ARCHER_WIND)
                     {
-                        amplicfyImagePopup = 0.3f;
+                        matchupFactor = 0.3f;
                     }
                 }
 
                 if (HeroType == HeroTypeEnum.SUPPORT_LIGHT && aOwner.GetComponent<Hero>().HeroType == HeroTypeEnum.ARCHER_WIND)
                 {
-                    amplicfyImagePopup = 0.15f;
+                    matchupFactor = 0.15f;
                 }
                 
                 if (HeroType == HeroTypeEnum.FIRE_SUMMON && aOwner.GetComponent<Hero>().HeroType == HeroTypeEnum.ARCHER_WIND)
                 {
-                    amplicfyImagePopup = 1.75f;
+                    matchupFactor = 1.75f;
                 }
             }
         }
@@ -1119,9 +1119,9 @@ public class Hero : Target
         // blocks and 0 never does. IsImortal blocks every hit that gets this far.
         if (UnityEngine.Random.Range(0, 100) < RoundBlockChance || IsImortal)
         {
-            var n = transform.Find("DamageNumber");
-            string t = "default";
-            GameManager.instance.textManagerInstance.Add("Blocked", n, t);
+            var numberAnchor = transform.Find("DamageNumber");
+            string style = "default";
+            GameManager.instance.textManagerInstance.Add("Blocked", numberAnchor, style);
             return;
         }
 
@@ -1133,7 +1133,7 @@ public class Hero : Target
         timeSinceLast = 0;
         // Damage taken is aDamage x crit x matchup factor. Example: 10 damage, critical (1.3),
         // mage hit by warrior (0.51) gives 10 x 1.3 x 0.51 = 6.63 off RoundHealth.
-        RoundHealth -= aDamage * critModifier * amplicfyImagePopup;
+        RoundHealth -= aDamage * critModifier * matchupFactor;
 
         Instantiate(GameManager.instance.DamageEffect, transform.position + new Vector3(0, 0.3f, 0), Quaternion.identity);
 
@@ -1176,28 +1176,28 @@ public class Hero : Target
         }
 
         // The number type is chosen in order, so a DOT tick that is also critical shows as "Dot".
-        // q carries the same choice to the network: 0 is default, 1 is critical, 2 is DOT. The
+        // numberType carries the same choice to the network: 0 is default, 1 is critical, 2 is DOT. The
         // number sent is truncated to an int after all modifiers.
         if (aShouldShowDmgNumber)
         {
-            var n = transform.Find("DamageNumber");
-            string t = "default";
-            int q = 0;
+            var numberAnchor = transform.Find("DamageNumber");
+            string style = "default";
+            int numberType = 0;
             if (aCritical)
             {
-                t = "Critical";
-                q = 1;
+                style = "Critical";
+                numberType = 1;
             }
             if (isDOT)
             {
-                t = "Dot";
-                q = 2;
+                style = "Dot";
+                numberType = 2;
             }
-            GameManager.instance.textManagerInstance.Add(((int)(aDamage * critModifier * amplicfyImagePopup)).ToString(), n, t);
+            GameManager.instance.textManagerInstance.Add(((int)(aDamage * critModifier * matchupFactor)).ToString(), numberAnchor, style);
 
             if (PhotonNetwork.isMasterClient)
             {
-                NetworkConnection.instance.TakeDamage(NetworkID, q, (int)(aDamage * critModifier * amplicfyImagePopup));
+                NetworkConnection.instance.TakeDamage(NetworkID, numberType, (int)(aDamage * critModifier * matchupFactor));
             }
         }
 
@@ -1317,9 +1317,9 @@ public class Hero : Target
             Destroy(activeStunnEffect);
         }
 
-        var n = transform.Find("DamageNumber");
-        string t = "default";
-        GameManager.instance.textManagerInstance.Add("Stunned", n, t);
+        var numberAnchor = transform.Find("DamageNumber");
+        string style = "default";
+        GameManager.instance.textManagerInstance.Add("Stunned", numberAnchor, style);
 
         activeStunnEffect = aStunnEffect;
     }

@@ -56,8 +56,8 @@ public class NetworkSkeletton : MonoBehaviour
         TargetRotation = aRot;
 
         // Needs a "Canvas" object with a "gameelements" child in the scene.
-        GameObject t = GameObject.Instantiate(HeroesFactory.instance.HpBarPrefab, GameObject.Find("Canvas").transform.Find("gameelements"));
-        hpBar = t.GetComponent<FollowChar>();
+        GameObject newHpBar = GameObject.Instantiate(HeroesFactory.instance.HpBarPrefab, GameObject.Find("Canvas").transform.Find("gameelements"));
+        hpBar = newHpBar.GetComponent<FollowChar>();
         hpBar.obj = gameObject;
 
         hpBar.SetLevel(Level);
@@ -88,17 +88,17 @@ public class NetworkSkeletton : MonoBehaviour
 
         if (aType == 2)
         {
-            GameObject arrow = Instantiate(NetworkGameManager.instance.FireBallPrefab, transform.position + new Vector3(0, 0.5f, 0), Quaternion.identity);
-            arrow.GetComponent<FireBall>().Target = aTarget.gameObject;
-            arrow.GetComponent<FireBall>().isSkeletton = true;
-            arrow.GetComponent<FireBall>().owner = gameObject;
+            GameObject fireBall = Instantiate(NetworkGameManager.instance.FireBallPrefab, transform.position + new Vector3(0, 0.5f, 0), Quaternion.identity);
+            fireBall.GetComponent<FireBall>().Target = aTarget.gameObject;
+            fireBall.GetComponent<FireBall>().isSkeletton = true;
+            fireBall.GetComponent<FireBall>().owner = gameObject;
         }
 
         if (aType == 3)
         {
-            GameObject arrow = Instantiate(NetworkGameManager.instance.HealthPrefab, transform.position + new Vector3(0, 0.5f, 0), Quaternion.identity);
-            arrow.GetComponent<HealthPorjectile>().Target = aTarget.gameObject;
-            arrow.GetComponent<HealthPorjectile>().isSkeletton = true;
+            GameObject heal = Instantiate(NetworkGameManager.instance.HealthPrefab, transform.position + new Vector3(0, 0.5f, 0), Quaternion.identity);
+            heal.GetComponent<HealthPorjectile>().Target = aTarget.gameObject;
+            heal.GetComponent<HealthPorjectile>().isSkeletton = true;
         }
     }
 
@@ -116,7 +116,7 @@ public class NetworkSkeletton : MonoBehaviour
 
     public void ShowDamageNumber(int aType, int aNumber)
     {
-        Transform text = transform.Find("DamageNumber");
+        Transform numberAnchor = transform.Find("DamageNumber");
         string style = "default";
 
         // Type 1 shows as Critical and 2 as Dot. Every other value uses the default style.
@@ -130,6 +130,6 @@ public class NetworkSkeletton : MonoBehaviour
             style = "Dot";
         }
 
-        GameManager.instance.textManagerInstance.Add("" + aNumber, text, style);
+        GameManager.instance.textManagerInstance.Add("" + aNumber, numberAnchor, style);
     }
 }
