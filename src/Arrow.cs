@@ -52,8 +52,8 @@ public class Arrow : MonoBehaviour
 
                     if (Random.Range(0, 100) < hero.RoundDotOnAttackChance)
                     {
-                        FireDamageAttack actaualSkill = GameObject.Find("Skills").transform.Find("FireDamageAttack").GetComponent<FireDamageAttack>();
-                        this.Target.GetComponent<Creep>().StartDOT(2f, 5f, actaualSkill.Effect3);
+                        FireDamageAttack fireDamageAttack = GameObject.Find("Skills").transform.Find("FireDamageAttack").GetComponent<FireDamageAttack>();
+                        this.Target.GetComponent<Creep>().StartDOT(2f, 5f, fireDamageAttack.Effect3);
                     }
                 }
                 Target.GetComponent<Creep>().OnHit(Damage, isCritical, false, true, owner);

@@ -62,8 +62,8 @@ public class FireBall : MonoBehaviour
 
                     if (Random.Range(0, 100) < owner.GetComponent<Hero>().RoundDotOnAttackChance)
                     {
-                        FireDamageAttack actaualSkill = GameObject.Find("Skills").transform.Find("FireDamageAttack").GetComponent<FireDamageAttack>();
-                        this.Target.GetComponent<Creep>().StartDOT(2f, 5f, actaualSkill.Effect3);
+                        FireDamageAttack fireDamageAttack = GameObject.Find("Skills").transform.Find("FireDamageAttack").GetComponent<FireDamageAttack>();
+                        this.Target.GetComponent<Creep>().StartDOT(2f, 5f, fireDamageAttack.Effect3);
                     }
 
 

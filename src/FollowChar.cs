@@ -30,7 +30,7 @@ public class FollowChar : MonoBehaviour {
 			return;
 		Vector3 pos = Vector3.zero;
 
-		bool d = false;
+		bool isDead = false;
 		int team = 0;
 
 		if (obj.GetComponent<Hero> () != null) {
@@ -45,7 +45,7 @@ public class FollowChar : MonoBehaviour {
 			}
 
 			if (obj.GetComponent<Hero> ().isDead) {
-				d = true;
+				isDead = true;
 			}
 
 			team = obj.GetComponent<Hero> ().Team;
@@ -55,7 +55,7 @@ public class FollowChar : MonoBehaviour {
 			if (PhotonNetwork.isMasterClient == false) {
                 if (GameManager.instance.NetworkRounndIsLive)
                 {
-                    d = true;
+                    isDead = true;
                 }
             }
 		}
@@ -64,14 +64,14 @@ public class FollowChar : MonoBehaviour {
 			pos = Camera.main.WorldToScreenPoint (obj.transform.position + new Vector3 (0f, 0.8f, 0f) - Camera.main.transform.right * 0.35f);
 
 			if (obj.GetComponent<Creep> ().isDead) {
-				d = true;
+				isDead = true;
 			}
 		}
 		if (obj.GetComponent<NetworkSkeletton> () != null) {
 			pos = Camera.main.WorldToScreenPoint (obj.transform.position + new Vector3 (0f, 0.8f, 0f) - Camera.main.transform.right * 0.35f);
 
 			if (obj.GetComponent<NetworkSkeletton> ().isDead) {
-				d = true;
+				isDead = true;
 			}
 		}
 
@@ -91,9 +91,9 @@ public class FollowChar : MonoBehaviour {
         // Bars show at 0.9 alpha when the followed object is active and the left mouse button is
         // held or neither round flag is live, or, on the master client only, before the local
         // round starts with a living unit and no ChestObject in the scene.
-        if ((obj.activeSelf && (Input.GetMouseButton(0) || (!GameManager.instance.RounndIsLive && !GameManager.instance.NetworkRounndIsLive))) || !GameManager.instance.RounndIsLive && PhotonNetwork.isMasterClient && !d && chestObj.Length == 0) {
+        if ((obj.activeSelf && (Input.GetMouseButton(0) || (!GameManager.instance.RounndIsLive && !GameManager.instance.NetworkRounndIsLive))) || !GameManager.instance.RounndIsLive && PhotonNetwork.isMasterClient && !isDead && chestObj.Length == 0) {
 
-			if (GameManager.instance.isFightingAi && d) {
+			if (GameManager.instance.isFightingAi && isDead) {
 				h.color = new Color (h.color.r, h.color.g, h.color.b, 0f);
 				h2.color = new Color (h2.color.r, h2.color.g, h2.color.b, 0f);
 				h3.color = new Color (h3.color.r, h3.color.g, h3.color.b, 0f);
@@ -116,7 +116,7 @@ public class FollowChar : MonoBehaviour {
 		
 		// After a health change the bar shows at 0.7 alpha for up to 3 seconds, counting down each
 		// frame; -1 means no fade is running, and dead or inactive units skip straight to hidden.
-		if (_timeSinceChangge != -1 && !d && obj.activeSelf) {
+		if (_timeSinceChangge != -1 && !isDead && obj.activeSelf) {
 			_timeSinceChangge -= Time.deltaTime;
 			if (_timeSinceChangge < 0)
 			{

@@ -92,48 +92,48 @@ public class ItemManager : MonoBehaviour
             return;
         }
 
-        int aRand = Random.Range(0, 11);
-        if (aRand == 0)
+        int roll = Random.Range(0, 11);
+        if (roll == 0)
         {
             ItemSlots[indexToUse].Init(ItemManager.ITEM_ENUM.ATTACK_DAMAGE, 0.1f, ItemSprites[0], "Boost attack\n+10%");
         }
-        else if (aRand == 1)
+        else if (roll == 1)
         {
             ItemSlots[indexToUse].Init(ItemManager.ITEM_ENUM.LIFE_DRAIN, 0.15f, ItemSprites[1], "Gives Lifesteal\n15%");
         }
-        else if (aRand == 2)
+        else if (roll == 2)
         {
             ItemSlots[indexToUse].Init(ItemManager.ITEM_ENUM.HP_BOOST, 50, ItemSprites[2], "Gain health\n +50hp");
         }
-        else if (aRand == 3)
+        else if (roll == 3)
         {
             ItemSlots[indexToUse].Init(ItemManager.ITEM_ENUM.CRITICAL_CHANCE, 0.05f, ItemSprites[3], "Critical hit \n+5%");
         }
-        else if (aRand == 4)
+        else if (roll == 4)
         {
             ItemSlots[indexToUse].Init(ItemManager.ITEM_ENUM.BLOCK_ATTACK, 0.1f, ItemSprites[4], "Block Chance\n10%");
         }
-        else if (aRand == 5)
+        else if (roll == 5)
         {
             ItemSlots[indexToUse].Init(ItemManager.ITEM_ENUM.STUN_ON_ATTACK, 0.1f, ItemSprites[5], "Stun on hit\n10%");
         }
-        else if (aRand == 6)
+        else if (roll == 6)
         {
             ItemSlots[indexToUse].Init(ItemManager.ITEM_ENUM.DOT, 0.1f, ItemSprites[6], "Poison DOT chance \n+10%");
         }
-        else if (aRand == 7)
+        else if (roll == 7)
         {
             ItemSlots[indexToUse].Init(ItemManager.ITEM_ENUM.ATTACK_DAMAGE_ALLIES, 0.1f, ItemSprites[7], "Allies has increased attack\n10%");
         }
-        else if (aRand == 8)
+        else if (roll == 8)
         {
             ItemSlots[indexToUse].Init(ItemManager.ITEM_ENUM.SPELL_INCREASE, 0.05f, ItemSprites[8], "Spell effect increased\n5%");
         }
-        else if (aRand == 9)
+        else if (roll == 9)
         {
             ItemSlots[indexToUse].Init(ItemManager.ITEM_ENUM.LESS_COOLDOWN, 0.1f, ItemSprites[9], "Lower cooldown\n10%");
         }
-        else if (aRand == 10)
+        else if (roll == 10)
         {
             ItemSlots[indexToUse].Init(ItemManager.ITEM_ENUM.ATTACK_SPEEDBOOST, 0.05f, ItemSprites[10], "Quicker attack\n5%");
         }
@@ -306,14 +306,14 @@ public class ItemManager : MonoBehaviour
 
         for (int i = 0; i < data.Length; i++)
         {
-            string[] data2 = data[i].Split(new char[] { ';' });
+            string[] parts = data[i].Split(new char[] { ';' });
 
-            if (data2.Length > 1)
+            if (parts.Length > 1)
             {
-                ItemAndHero aItemHero = new ItemAndHero();
-                aItemHero.theItem = (ItemManager.ITEM_ENUM)int.Parse(data2[0]);
-                aItemHero.NetworkId = int.Parse(data2[1]);
-                OpponentItemHero.Add(aItemHero);
+                ItemAndHero itemHero = new ItemAndHero();
+                itemHero.theItem = (ItemManager.ITEM_ENUM)int.Parse(parts[0]);
+                itemHero.NetworkId = int.Parse(parts[1]);
+                OpponentItemHero.Add(itemHero);
             }
         }
 
