@@ -50,11 +50,11 @@ public class NetworkConnection : MonoBehaviour
         {
             for (int i = 0; i < GameManager.instance.AllHeroes.Count; i++)
             {
-                string id = GameManager.instance.AllHeroes[i].HeroType.ToString();
+                string type = GameManager.instance.AllHeroes[i].HeroType.ToString();
                 string level = GameManager.instance.AllHeroes[i].Level.ToString();
                 string startPos = GameManager.instance.AllHeroes[i].StartPosition.id.ToString();
 
-                data += id + ";" + level + ";" + startPos + "|";
+                data += type + ";" + level + ";" + startPos + "|";
             }
         }
         else
@@ -62,7 +62,7 @@ public class NetworkConnection : MonoBehaviour
             for (int i = 0; i < GameManager.instance.AllHeroes.Count; i++)
             {
                 string NetWorkId = GameManager.instance.AllHeroes[i].NetworkID.ToString();
-                string id = GameManager.instance.AllHeroes[i].HeroType.ToString();
+                string type = GameManager.instance.AllHeroes[i].HeroType.ToString();
                 string level = GameManager.instance.AllHeroes[i].Level.ToString();
                 // "F3" gives "(1.000, 0.500, -2.000)", which ToVector3 splits on commas. A format
                 // without that shape would fall back to Vector3.zero on the receiver.
@@ -71,21 +71,21 @@ public class NetworkConnection : MonoBehaviour
 
                 string hp = GameManager.instance.AllHeroes[i].GetMaxHealth().ToString();
 
-                data += NetWorkId + ";" + id + ";" + level + ";" + pos + ";" + rot + ";" + hp + "|";
+                data += NetWorkId + ";" + type + ";" + level + ";" + pos + ";" + rot + ";" + hp + "|";
 
             }
 
             for (int i = 0; i < GameManager.instance.AllEnemieHeroes.Count; i++)
             {
                 string NetWorkId = GameManager.instance.AllEnemieHeroes[i].NetworkID.ToString();
-                string id = GameManager.instance.AllEnemieHeroes[i].HeroType.ToString();
+                string type = GameManager.instance.AllEnemieHeroes[i].HeroType.ToString();
                 string level = GameManager.instance.AllEnemieHeroes[i].Level.ToString();
                 string pos = GameManager.instance.AllEnemieHeroes[i].transform.position.ToString("F3");
                 string rot = GameManager.instance.AllEnemieHeroes[i].transform.rotation.eulerAngles.y.ToString();
 
                 string hp = GameManager.instance.AllEnemieHeroes[i].GetMaxHealth().ToString();
 
-                data += NetWorkId + ";" + id + ";" + level + ";" + pos + ";" + rot + ";" + hp + "|";
+                data += NetWorkId + ";" + type + ";" + level + ";" + pos + ";" + rot + ";" + hp + "|";
 
             }
         }

@@ -64,29 +64,26 @@ public class NetworkGameManager : MonoBehaviour
             if (cellParts.Length >= 6)
             {
                 string NetworkIdString = cellParts[0];
-                string id = cellParts[1];
+                string type = cellParts[1];
                 string level = cellParts[2];
-                string startPos = cellParts[3];
-                string levelUpHp = cellParts[4];
-                // The fifth and sixth fields are read as levelUpHp and shield, but the master
-                // sends rotation and max health in those positions, and Init takes them as
-                // rotation and max health.
-                string shield = cellParts[5];
+                string pos = cellParts[3];
+                string rot = cellParts[4];
+                string maxHp = cellParts[5];
 
                 Hero.HeroTypeEnum heroType = Hero.HeroTypeEnum.NONE;
-                if (id == "WARRIOR_EARTH")
+                if (type == "WARRIOR_EARTH")
                 {
                     heroType = Hero.HeroTypeEnum.WARRIOR_EARTH;
                 }
-                if (id == "ARCHER_WIND")
+                if (type == "ARCHER_WIND")
                 {
                     heroType = Hero.HeroTypeEnum.ARCHER_WIND;
                 }
-                if (id == "MAGE_FIRE")
+                if (type == "MAGE_FIRE")
                 {
                     heroType = Hero.HeroTypeEnum.MAGE_FIRE;
                 }
-                if (id == "SUPPORT_LIGHT")
+                if (type == "SUPPORT_LIGHT")
                 {
                     heroType = Hero.HeroTypeEnum.SUPPORT_LIGHT;
                 }
@@ -110,16 +107,16 @@ public class NetworkGameManager : MonoBehaviour
 
                 // The sender writes rotation and health with default float formatting, so they are
                 // read as floats; a value that fails to parse becomes 0.
-                float LevelUpHealth = 0;
-                if (!float.TryParse(levelUpHp, out LevelUpHealth))
-                    LevelUpHealth = 0;
+                float Rotation = 0;
+                if (!float.TryParse(rot, out Rotation))
+                    Rotation = 0;
 
-                float AddSheild = 0;
-                if (!float.TryParse(shield, out AddSheild))
-                    AddSheild = 0;
+                float MaxHealth = 0;
+                if (!float.TryParse(maxHp, out MaxHealth))
+                    MaxHealth = 0;
 
 
-                skeletton.Init(ID, heroType, Level, ToVector3(startPos), LevelUpHealth, AddSheild);
+                skeletton.Init(ID, heroType, Level, ToVector3(pos), Rotation, MaxHealth);
                 AllHeroTemplates.Add(skeletton);
             }
         }
