@@ -81,7 +81,7 @@ public class Board : MonoBehaviour
 				for (int i = 0; i < AllWaypoints.Count; i++)
 				{
 					float distance = Vector3.Distance(ray.point, AllWaypoints[i].transform.position);
-					if (distance < closestDistance && AllWaypoints[i].isOccupied == false && (int)AllWaypoints[i].WaypointType == 0)
+					if (distance < closestDistance && AllWaypoints[i].isOccupied == false && AllWaypoints[i].WaypointType == Waypoint.WaypointTypeEnum.Team1Spawn)
 					{
 						closestDistance = distance;
 						closestWaypoint = i;

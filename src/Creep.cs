@@ -208,7 +208,7 @@ public class Creep : Target
                 {
                     activeStunnEffect.transform.Find("testCrystal (2)").Find("testCrystalAnim").gameObject.SetActive(true);
                     Destroy(activeStunnEffect.transform.Find("testCrystal (2)").Find("Box001").gameObject);
-                    Destroy(activeStunnEffect.transform.Find("testCrystal (2)").Find("testCrystal").gameObject.gameObject);
+                    Destroy(activeStunnEffect.transform.Find("testCrystal (2)").Find("testCrystal").gameObject);
                 }
             }
 
@@ -554,7 +554,7 @@ public class Creep : Target
                     }
                     if (activeStunnEffect.transform.Find("testCrystal (2)").Find("testCrystal") != null)
                     {
-                        Destroy(activeStunnEffect.transform.Find("testCrystal (2)").Find("testCrystal").gameObject.gameObject);
+                        Destroy(activeStunnEffect.transform.Find("testCrystal (2)").Find("testCrystal").gameObject);
                     }
                 }
                     

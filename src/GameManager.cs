@@ -331,7 +331,7 @@ public class GameManager : MonoBehaviour
         {
             if (aWon && (IsTutorialRound || Random.Range(0, 100) < Balancing.GetRandomChestSpawnChance()))
             {
-                Waypoint spawn = Board.instance.AllWaypoints.Find(w => (int)w.WaypointType == 1);
+                Waypoint spawn = Board.instance.AllWaypoints.Find(w => w.WaypointType == Waypoint.WaypointTypeEnum.Team2Spawn);
                 Instantiate(ChestPrefab, spawn.transform.position, Quaternion.identity);
             }
         }

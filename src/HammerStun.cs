@@ -61,7 +61,7 @@ public class HammerStun : Skill
 
         if(shouldStunNext && aTarget != null)
         {
-            GameObject GO = GameObject.Instantiate(Effect, aTarget.transform.position, Quaternion.identity) as GameObject;
+            GameObject GO = GameObject.Instantiate(Effect, aTarget.transform.position, Quaternion.identity);
 
             aTarget.Stun(StunTime, GO);
 

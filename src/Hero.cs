@@ -288,7 +288,7 @@ public class Hero : Target
                     
                     if (activeStunnEffect.transform.Find("testCrystal (2)").Find("testCrystal") != null)
                     {
-                        Destroy(activeStunnEffect.transform.Find("testCrystal (2)").Find("testCrystal").gameObject.gameObject);
+                        Destroy(activeStunnEffect.transform.Find("testCrystal (2)").Find("testCrystal").gameObject);
                     }
                 }
             }
@@ -1169,7 +1169,7 @@ public class Hero : Target
                 }
                 if (activeStunnEffect.transform.Find("testCrystal (2)").Find("testCrystal") != null)
                 {
-                    Destroy(activeStunnEffect.transform.Find("testCrystal (2)").Find("testCrystal").gameObject.gameObject);
+                    Destroy(activeStunnEffect.transform.Find("testCrystal (2)").Find("testCrystal").gameObject);
                 }
                 stuneTime = -1;
             }

@@ -71,15 +71,13 @@ public class ItemButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandler,
                 delayShowLine = -1f;
                 if (currentTarget != null)
                 {
-                    Hero found = currentTarget;
-                    LineSelection.transform.position = found.transform.position + new Vector3(0, 0.5f, 0);
+                    LineSelection.transform.position = currentTarget.transform.position + new Vector3(0, 0.5f, 0);
                     LineSelection.SetActive(true);
                 }
             }
         }
-		Vector3 temp = infoObj.transform.position;
 		// Eases the panel toward targetPos each frame rather than snapping.
-		infoObj.transform.position = Vector3.Lerp(temp, targetPos, Time.deltaTime * 5);
+		infoObj.transform.position = Vector3.Lerp(infoObj.transform.position, targetPos, Time.deltaTime * 5);
 
 		// Retargeting happens only while held and between rounds. The highlight moves from the old
 		// target to the hero nearest the mouse.

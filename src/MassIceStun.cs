@@ -64,7 +64,7 @@ public class MassIceStun : Skill
         {
             if(!GameManager.instance.AllCreeps[i].isDead)
             {
-                GameObject ice = GameObject.Instantiate(GameManager.instance.StunnedEffect, GameManager.instance.AllCreeps[i].transform.position, Quaternion.identity) as GameObject;
+                GameObject ice = GameObject.Instantiate(GameManager.instance.StunnedEffect, GameManager.instance.AllCreeps[i].transform.position, Quaternion.identity);
                 GameManager.instance.AllCreeps[i].Stun(StunTime, ice);
             }   
         }
@@ -80,7 +80,7 @@ public class MassIceStun : Skill
         {
             if(!tmpEnemies[i].isDead)
             {
-                GameObject ice = GameObject.Instantiate(GameManager.instance.StunnedEffect, tmpEnemies[i].transform.position, Quaternion.identity) as GameObject;
+                GameObject ice = GameObject.Instantiate(GameManager.instance.StunnedEffect, tmpEnemies[i].transform.position, Quaternion.identity);
                 tmpEnemies[i].Stun(StunTime, ice);
             }
         }

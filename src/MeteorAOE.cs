@@ -71,7 +71,7 @@ public class MeteorAOE : Skill
         if (closest == null)
             return;
 
-        GameObject GO = GameObject.Instantiate(Effect, closest.transform.position + new Vector3 (0, 0.637f, 0), Quaternion.Euler(new Vector3 (90,0,0))) as GameObject;
+        GameObject.Instantiate(Effect, closest.transform.position + new Vector3 (0, 0.637f, 0), Quaternion.Euler(new Vector3 (90,0,0)));
 
 
         // Burns every living creep and enemy hero within 3 units of the impact point, the closest
@@ -81,7 +81,7 @@ public class MeteorAOE : Skill
             if(!GameManager.instance.AllCreeps[i].isDead && Vector3.Distance(closest.transform.position, GameManager.instance.AllCreeps[i].transform.position) < 3)
             {
                 GameManager.instance.AllCreeps[i].StartDOT(DamagePerSecond, LifeTime, Effect2);
-                GameObject GO2 = GameObject.Instantiate(Effect3, GameManager.instance.AllCreeps[i].transform.position + new Vector3 (0,0,0)  , Quaternion.identity) as GameObject;
+                GameObject.Instantiate(Effect3, GameManager.instance.AllCreeps[i].transform.position + new Vector3 (0,0,0)  , Quaternion.identity);
             }
         }
 
@@ -96,7 +96,7 @@ public class MeteorAOE : Skill
             if(!tmpEnemies[i].isDead && Vector3.Distance(closest.transform.position, tmpEnemies[i].transform.position) < 3)
             {
                 tmpEnemies[i].StartDOT(DamagePerSecond, LifeTime, Effect2);
-                GameObject GO2 = GameObject.Instantiate(Effect3, tmpEnemies[i].transform.position + new Vector3 (0,0,0)  , Quaternion.identity) as GameObject;
+                GameObject.Instantiate(Effect3, tmpEnemies[i].transform.position + new Vector3 (0,0,0)  , Quaternion.identity);
             }
         }
 

@@ -36,7 +36,7 @@ public class MultiArrowHit : Skill
             if(GameManager.instance.AllCreeps[i] != aTarget && Vector3.Distance(GameManager.instance.AllCreeps[i].transform.position, aTarget.transform.position) < 2f && hitCount < 2)
             {
                 // Arrows start 0.5 units above the attacker and fly to their new target.
-                GameObject GO = GameObject.Instantiate(aHero.Arrow,  aHero.transform.position + new Vector3 (0,0.5f,0), Quaternion.identity) as GameObject;
+                GameObject GO = GameObject.Instantiate(aHero.Arrow,  aHero.transform.position + new Vector3 (0,0.5f,0), Quaternion.identity);
                 GO.GetComponent<Arrow>().Target = GameManager.instance.AllCreeps[i].gameObject;
                 GO.GetComponent<Arrow>().Damage = aHero.RoundDamage;
                 hitCount++;
@@ -53,7 +53,7 @@ public class MultiArrowHit : Skill
         {
             if(tmpEnemies[i] != aTarget && Vector3.Distance(tmpEnemies[i].transform.position, aTarget.transform.position) < 2f && hitCount < 2)
             {
-                GameObject GO = GameObject.Instantiate(aHero.Arrow,  aHero.transform.position + new Vector3 (0,0.5f,0), Quaternion.identity) as GameObject;
+                GameObject GO = GameObject.Instantiate(aHero.Arrow,  aHero.transform.position + new Vector3 (0,0.5f,0), Quaternion.identity);
                 GO.GetComponent<Arrow>().Target = tmpEnemies[i].gameObject;
                 GO.GetComponent<Arrow>().Damage = aHero.RoundDamage;
                 GO.GetComponent<Arrow>().owner = aHero.gameObject;   

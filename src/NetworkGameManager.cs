@@ -247,8 +247,6 @@ public class NetworkGameManager : MonoBehaviour
         if (!float.TryParse(sVector[0].Replace('(', ' '), out x) || !float.TryParse(sVector[1], out y) || !float.TryParse(sVector[2].Replace(')', ' '), out z))
             return Vector3.zero;
 
-        Vector3 result = new Vector3(x, y, z);
-
-        return result;
+        return new Vector3(x, y, z);
     }
 }

@@ -73,7 +73,7 @@ public class Sheild_Imortal : Skill
         _activeTimer = ActiveTimer;
 
         // The effect is parented to the owner, so it moves with it.
-        activeEffect = GameObject.Instantiate(Effect, _owner.transform.position + new Vector3(0,0.2f, 0), Quaternion.identity, _owner.transform) as GameObject;
+        activeEffect = GameObject.Instantiate(Effect, _owner.transform.position + new Vector3(0,0.2f, 0), Quaternion.identity, _owner.transform);
     }
 
     public override void RunSkillAttack(Hero aHero, Target aTarget)

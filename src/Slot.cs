@@ -22,14 +22,13 @@ public class Slot : MonoBehaviour
     {
 
         // Integer Range excludes the max, so only HeroTypeEnum values 0 to 3 can be rolled.
-        int random = UnityEngine.Random.Range(0, 4);
-        heroType = (Hero.HeroTypeEnum) random;
+        heroType = (Hero.HeroTypeEnum)UnityEngine.Random.Range(0, 4);
 
-        cost = Balancing.GetCost((Hero.HeroTypeEnum)random);
+        cost = Balancing.GetCost(heroType);
         CostLabel.text = cost.ToString();
-        HeroNameLabel.text = Balancing.GetHeroName((Hero.HeroTypeEnum)random);
-        HeroTypeLabel.text = Balancing.GetHeroType((Hero.HeroTypeEnum)random);
-        HeroImage.sprite = Balancing.GetHeroSprite((Hero.HeroTypeEnum)random);
+        HeroNameLabel.text = Balancing.GetHeroName(heroType);
+        HeroTypeLabel.text = Balancing.GetHeroType(heroType);
+        HeroImage.sprite = Balancing.GetHeroSprite(heroType);
     }
 
 

@@ -54,7 +54,7 @@ public class SummonFireSkeleton : Skill
         // The timer is parked at -1 before spawning, so only one summon happens per round.
         _CooldownTimer = -1;
 
-        GameObject GO = GameObject.Instantiate(Effect, _owner.transform.position, Quaternion.identity) as GameObject;
+        GameObject GO = GameObject.Instantiate(Effect, _owner.transform.position, Quaternion.identity);
         // Init and StartRound run before activation. The position is set again after SetActive,
         // and the summon is registered in its owner's team's list.
         GO.GetComponent<Hero>().Init(_owner.Team, Hero.HeroTypeEnum.FIRE_SUMMON);

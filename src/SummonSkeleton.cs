@@ -56,7 +56,7 @@ public class SummonSkeleton : Skill
         // none.
         for (int i = 0; i < amountOfSkeletons; i++)
         {
-            GameObject GO = GameObject.Instantiate(Effect, _owner.transform.position, Quaternion.identity) as GameObject;
+            GameObject GO = GameObject.Instantiate(Effect, _owner.transform.position, Quaternion.identity);
             // Each copy is initialised on the owner's team and added to that team's list.
             GO.GetComponent<Hero>().Init(_owner.Team, Hero.HeroTypeEnum.SKELETTON_SUMMON);
             GO.GetComponent<Hero>().StartRound();

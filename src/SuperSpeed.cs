@@ -73,7 +73,7 @@ public class SuperSpeed : Skill
 
         _activeTimer = ActiveTimer;
 
-        activeEffect = GameObject.Instantiate(Effect, _owner.transform.position + new Vector3(0,0.2f, 0), Quaternion.identity, _owner.transform) as GameObject;
+        activeEffect = GameObject.Instantiate(Effect, _owner.transform.position + new Vector3(0,0.2f, 0), Quaternion.identity, _owner.transform);
     }
 
     public override void RunSkillAttack(Hero aHero, Target aTarget)

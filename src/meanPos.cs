@@ -19,6 +19,6 @@ public class meanPos : MonoBehaviour
         }
 
 
-        transform.position = (posSum / (float)objects.Length);
+        transform.position = (posSum / objects.Length);
     }
 }
