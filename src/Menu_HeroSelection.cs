@@ -427,8 +427,8 @@ public class Menu_HeroSelection : MonoBehaviour
     public void ShowLeadbordPressed()
     {
         LeaderboardWindow.instance.gameObject.SetActive(true);
-        PlayFabHandler.instance.SetTop5Leaderboard();
-        PlayFabHandler.instance.SetAroundYouLeaderbord();
+        PlayFabHandler.instance.SetAroundYouLeaderboard();
+        PlayFabHandler.instance.SetTop10Leaderboard();
     }
 
     public void UpdateName()

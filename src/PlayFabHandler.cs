@@ -945,27 +945,27 @@ public class PlayFabHandler : MonoBehaviour
         PlayFabClientAPI.UpdatePlayerStatistics(request, result => { Debug.Log("Complete"); }, error => { Debug.Log(error.GenerateErrorReport()); });
     }
 
-    public void SetTop5Leaderboard()
+    public void SetAroundYouLeaderboard()
     {
         if (!hasConnected)
         {
             return;
         }
-        PlayFabClientAPI.GetLeaderboardAroundPlayer(new GetLeaderboardAroundPlayerRequest { StatisticName = "TopPlayers", MaxResultsCount = 10, PlayFabId = this.PlayFabID }, result => OnLeaderboardLoaded(result, this.PlayFabID), OnPlayFabError);
+        PlayFabClientAPI.GetLeaderboardAroundPlayer(new GetLeaderboardAroundPlayerRequest { StatisticName = "TopPlayers", MaxResultsCount = 10, PlayFabId = this.PlayFabID }, result => OnLeaderboardAroundYouLoaded(result, this.PlayFabID), OnPlayFabError);
     }
 
-    public void SetAroundYouLeaderbord()
+    public void SetTop10Leaderboard()
     {
         if (!hasConnected)
         {
             return;
         }
-        PlayFabClientAPI.GetLeaderboard(new GetLeaderboardRequest { StatisticName = "TopPlayers", MaxResultsCount = 10, StartPosition = 0 }, result => OnLeaderboardYourPositionLoaded(result, this.PlayFabID), OnPlayFabError);
+        PlayFabClientAPI.GetLeaderboard(new GetLeaderboardRequest { StatisticName = "TopPlayers", MaxResultsCount = 10, StartPosition = 0 }, result => OnLeaderboardTop10Loaded(result, this.PlayFabID), OnPlayFabError);
     }
 
 
 
-    private void OnLeaderboardLoaded(GetLeaderboardAroundPlayerResult leaderboard, string currentPlayerId)
+    private void OnLeaderboardAroundYouLoaded(GetLeaderboardAroundPlayerResult leaderboard, string currentPlayerId)
     {
         string leaderboardString = "";
         for (int i = 0; i < leaderboard.Leaderboard.Count; ++i)
@@ -986,7 +986,7 @@ public class PlayFabHandler : MonoBehaviour
 
     }
 
-    private void OnLeaderboardYourPositionLoaded(GetLeaderboardResult leaderboard, string currentPlayerId)
+    private void OnLeaderboardTop10Loaded(GetLeaderboardResult leaderboard, string currentPlayerId)
     {
         string leaderboardString = "";
         for (int i = 0; i < leaderboard.Leaderboard.Count; ++i)
