@@ -40,7 +40,8 @@ public class CleavAttack : Skill
 
 
         List<Hero> tmpEnemies = new List<Hero>();
-        // A Team 1 owner hits the enemy-hero list, and any other team value hits AllHeroes.
+        // An owner on team 0 (Team1Spawn) hits the enemy-hero list, and any other team value
+        // hits AllHeroes.
         if(_owner.Team == (int)Waypoint.WaypointTypeEnum.Team1Spawn)
             tmpEnemies = GameManager.instance.AllEnemieHeroes;
         else

@@ -49,7 +49,8 @@ public class FireDamageAttack : Skill
 
 
         List<Hero> tmpEnemies = new List<Hero>();
-        // A Team 1 owner burns the enemy-hero list, and other teams burn AllHeroes.
+        // An owner on team 0 (Team1Spawn) burns the enemy-hero list, and other teams burn
+        // AllHeroes.
         if(_owner.Team == (int)Waypoint.WaypointTypeEnum.Team1Spawn)
             tmpEnemies = GameManager.instance.AllEnemieHeroes;
         else

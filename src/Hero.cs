@@ -473,8 +473,7 @@ public class Hero : Target
 
         if (HeroType == HeroTypeEnum.FIRE_SUMMON || HeroType == HeroTypeEnum.SKELETTON_SUMMON)
         {
-            // Summons hit with no damage number, because the fourth argument is
-            // aShouldShowDmgNumber.
+            // Summons' blows pass no owner, so no matchup factor applies to them.
             target.OnHit(RoundDamage * attackModifier, false, false, true);
             Heal(RoundDamage * attackModifier * lifeGain);
 
