@@ -6,7 +6,7 @@ public class ChestObject : MonoBehaviour
 	bool isOpen = false;
 	bool hasGottenSkill = false;
 
-	float isMovingOut = -1.0f;
+	float moveOutTimer = -1.0f;
 	// Use this for initialization
 	void Start () {
 		anim.Play("flyin");
@@ -55,12 +55,12 @@ public class ChestObject : MonoBehaviour
 			}
 		}
 
-		if (isMovingOut != -1.0f)
+		if (moveOutTimer != -1.0f)
 		{
-			isMovingOut -= Time.deltaTime;
+			moveOutTimer -= Time.deltaTime;
 			// Counts down from 4 s: the skill is granted once at 3.2 s, sinking starts at 2 s and
 			// the object is removed at 0.
-			if (isMovingOut < 3.2f)
+			if (moveOutTimer < 3.2f)
 			{
 				if (hasGottenSkill == false)
 				{
@@ -68,11 +68,11 @@ public class ChestObject : MonoBehaviour
 					hasGottenSkill = true;
 				}
 			}
-			if (isMovingOut < 2.0f)
+			if (moveOutTimer < 2.0f)
 			{
 				transform.position -= new Vector3(0, 1.0f * Time.deltaTime * 0.19f, 0);
 			}
-			if (isMovingOut < 0.0f)
+			if (moveOutTimer < 0.0f)
 			{
 				Destroy(this.gameObject);
 			}
@@ -84,6 +84,6 @@ public class ChestObject : MonoBehaviour
 		anim.Play("open");
 		isOpen = true;
 		// isOpen stops further clicks from restarting the timer or granting another skill.
-		isMovingOut = 4.0f;
+		moveOutTimer = 4.0f;
 	}
 }
