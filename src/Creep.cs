@@ -512,7 +512,6 @@ public class Creep : Target
 
         Health -= aDamage * critical;
 
-        GameObject damageNumber = 
         GameObject.Instantiate(GameManager.instance.DamageEffect, this.transform.position + new Vector3(0, 0.3f, 0), Quaternion.identity);
 
         // The creep leaves AllCreeps right away, so it stops repelling others and no longer counts

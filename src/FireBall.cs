@@ -45,7 +45,7 @@ public class FireBall : MonoBehaviour
             if (Target.GetComponent<Creep>() != null && isSkeletton == false)
             {
                 bool dot = false;
-                float critBoost = 1f;
+                float spellBoost = 1f;
                 // Life gain, on-hit stun, burning and spell boost apply only when a hero fired the
                 // ball. A creep's fireball never sets owner, so only the hero branch above fires
                 // for it.
@@ -69,9 +69,9 @@ public class FireBall : MonoBehaviour
 
                     // The spell boost adds to a base of 1; with a boost of 0.25, the damage is
                     // multiplied by 1.25.
-                    critBoost += owner.GetComponent<Hero>().RoundSpellBoost;
+                    spellBoost += owner.GetComponent<Hero>().RoundSpellBoost;
                 }
-                Target.GetComponent<Creep>().OnHit(Damage * critBoost, isCritical, dot, true, owner);
+                Target.GetComponent<Creep>().OnHit(Damage * spellBoost, isCritical, dot, true, owner);
             }
 
             // The explosion and trail are detached before the ball is destroyed, so they can
