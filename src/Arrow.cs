@@ -46,8 +46,8 @@ public class Arrow : MonoBehaviour
 
                     if (Random.Range(0, 100) < hero.RoundStunOnAttackChance)
                     {
-                        GameObject stunnEffect = Instantiate(GameManager.instance.StunnedEffect, this.Target.transform.position, Quaternion.identity);
-                        this.Target.GetComponent<Creep>().Stun(1.5f, stunnEffect);
+                        GameObject stunEffect = Instantiate(GameManager.instance.StunnedEffect, this.Target.transform.position, Quaternion.identity);
+                        this.Target.GetComponent<Creep>().Stun(1.5f, stunEffect);
                     }
 
                     if (Random.Range(0, 100) < hero.RoundDotOnAttackChance)

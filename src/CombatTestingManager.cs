@@ -33,14 +33,14 @@ public class CombatTestingManager : MonoBehaviour
     /// <summary>
     /// PlayFabHandler calls this once the title data is in (or the sign-in failed).
     /// </summary>
-    public void FinsihedLoading()
+    public void FinishedLoading()
     {
         StartCoroutine(StartFight());
     }
 
     IEnumerator StartFight()
     {
-        // PlayFabHandler calls FinsihedLoading just before it loads the stats from the title data.
+        // PlayFabHandler calls FinishedLoading just before it loads the stats from the title data.
         yield return null;
 
         for (int i = 0; i < Team0.Count; i++)

@@ -58,7 +58,7 @@ public class Creep : Target
 
     float destroyTimer = 0f;
 
-    GameObject activeStunnEffect;
+    GameObject activeStunEffect;
 
     /// <summary>
     /// The empty child "DamageNumber" is the anchor OnHit and Stun look up by name, so it must
@@ -198,17 +198,17 @@ public class Creep : Target
         // While stunned, every animation is frozen and the AI and push-apart steps are skipped.
         // When the stun ends, the crystal effect plays its break animation and its solid parts are
         // removed.
-        if (stuneTime != -1)
+        if (stunTime != -1)
         {
-            stuneTime -= Time.deltaTime;
-            if(stuneTime < 0)
+            stunTime -= Time.deltaTime;
+            if(stunTime < 0)
             {
-                stuneTime = -1;
-                if(activeStunnEffect != null)
+                stunTime = -1;
+                if(activeStunEffect != null)
                 {
-                    activeStunnEffect.transform.Find("testCrystal (2)").Find("testCrystalAnim").gameObject.SetActive(true);
-                    Destroy(activeStunnEffect.transform.Find("testCrystal (2)").Find("Box001").gameObject);
-                    Destroy(activeStunnEffect.transform.Find("testCrystal (2)").Find("testCrystal").gameObject);
+                    activeStunEffect.transform.Find("testCrystal (2)").Find("testCrystalAnim").gameObject.SetActive(true);
+                    Destroy(activeStunEffect.transform.Find("testCrystal (2)").Find("Box001").gameObject);
+                    Destroy(activeStunEffect.transform.Find("testCrystal (2)").Find("testCrystal").gameObject);
                 }
             }
 
@@ -539,21 +539,21 @@ public class Creep : Target
                 Destroy(dotEffect);
             }
 
-            if(activeStunnEffect != null)
+            if(activeStunEffect != null)
             {
-                if(activeStunnEffect.transform.Find("testCrystal (2)") != null)
+                if(activeStunEffect.transform.Find("testCrystal (2)") != null)
                 {
-                    if (activeStunnEffect.transform.Find("testCrystal (2)").Find("testCrystalAnim") != null)
+                    if (activeStunEffect.transform.Find("testCrystal (2)").Find("testCrystalAnim") != null)
                     {
-                        activeStunnEffect.transform.Find("testCrystal (2)").Find("testCrystalAnim").gameObject.SetActive(true);
+                        activeStunEffect.transform.Find("testCrystal (2)").Find("testCrystalAnim").gameObject.SetActive(true);
                     }
-                    if (activeStunnEffect.transform.Find("testCrystal (2)").Find("Box001") != null)
+                    if (activeStunEffect.transform.Find("testCrystal (2)").Find("Box001") != null)
                     {
-                        Destroy(activeStunnEffect.transform.Find("testCrystal (2)").Find("Box001").gameObject);
+                        Destroy(activeStunEffect.transform.Find("testCrystal (2)").Find("Box001").gameObject);
                     }
-                    if (activeStunnEffect.transform.Find("testCrystal (2)").Find("testCrystal") != null)
+                    if (activeStunEffect.transform.Find("testCrystal (2)").Find("testCrystal") != null)
                     {
-                        Destroy(activeStunnEffect.transform.Find("testCrystal (2)").Find("testCrystal").gameObject);
+                        Destroy(activeStunEffect.transform.Find("testCrystal (2)").Find("testCrystal").gameObject);
                     }
                 }
                     
@@ -586,26 +586,26 @@ public class Creep : Target
 
     }
 
-    float stuneTime = -1f;
+    float stunTime = -1f;
 
     /// <summary>
     /// A new stun replaces the remaining time instead of adding to it, and its effect replaces the
     /// earlier one, which is destroyed. Keeps the effect object so it can be broken when the stun
     /// ends or the creep dies.
     /// </summary>
-    public override void Stun(float aTime, GameObject aStunnEffect = null)
+    public override void Stun(float aTime, GameObject aStunEffect = null)
     {
-        stuneTime = aTime;
-        if (activeStunnEffect != null)
+        stunTime = aTime;
+        if (activeStunEffect != null)
         {
-            Destroy(activeStunnEffect);
+            Destroy(activeStunEffect);
         }
 
         Transform numberAnchor = this.transform.Find("DamageNumber");
 
         string style = "default";
         GameManager.instance.textManagerInstance.Add("Stunned", numberAnchor, style);
-        activeStunnEffect = aStunnEffect;
+        activeStunEffect = aStunEffect;
     }
 
     /// <summary>

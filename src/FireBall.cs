@@ -56,8 +56,8 @@ public class FireBall : MonoBehaviour
 
                     if (Random.Range(0, 100) < owner.GetComponent<Hero>().RoundStunOnAttackChance)
                     {
-                        GameObject stunnEffect = Instantiate(GameManager.instance.StunnedEffect, this.Target.transform.position, Quaternion.identity);
-                        this.Target.GetComponent<Creep>().Stun(1.5f, stunnEffect);
+                        GameObject stunEffect = Instantiate(GameManager.instance.StunnedEffect, this.Target.transform.position, Quaternion.identity);
+                        this.Target.GetComponent<Creep>().Stun(1.5f, stunEffect);
                     }
 
                     if (Random.Range(0, 100) < owner.GetComponent<Hero>().RoundDotOnAttackChance)

@@ -13,7 +13,7 @@ public class FollowChar : MonoBehaviour {
 	public bool isDeck;
 
 	private float healthLastframe;
-	private float _timeSinceChangge = -1;
+	private float _timeSinceChange = -1;
 
 	void Start ()
 	{
@@ -116,11 +116,11 @@ public class FollowChar : MonoBehaviour {
 		
 		// After a health change the bar shows at 0.7 alpha for up to 3 seconds, counting down each
 		// frame; -1 means no fade is running, and dead or inactive units skip straight to hidden.
-		if (_timeSinceChangge != -1 && !isDead && obj.activeSelf) {
-			_timeSinceChangge -= Time.deltaTime;
-			if (_timeSinceChangge < 0)
+		if (_timeSinceChange != -1 && !isDead && obj.activeSelf) {
+			_timeSinceChange -= Time.deltaTime;
+			if (_timeSinceChange < 0)
 			{
-				_timeSinceChangge = -1;
+				_timeSinceChange = -1;
 			}
 
 			h.color = new Color(h.color.r, h.color.g, h.color.b, 0.7f);
@@ -150,13 +150,13 @@ public class FollowChar : MonoBehaviour {
 		if(aHealth != healthLastframe) {
 			// Compared with the value from the previous call, so calling again with the same
 			// health does not restart the 3-second window.
-			_timeSinceChangge = 3;
+			_timeSinceChange = 3;
 		}
 		// Full health or zero clears the window, so a bar at full health or at zero never shows
 		// the damage fade.
 		if (aHealth == aMaxHealth || aHealth == 0)
 		{
-			_timeSinceChangge = -1;
+			_timeSinceChange = -1;
 		}
 
 		healthLastframe = aHealth;

@@ -199,7 +199,7 @@ public class GameManager : MonoBehaviour
 
     /// <summary>
     /// Creep rounds and rounds against the computer start here. Online, the non-master sends its
-    /// items and hand and the master waits for that hand (SetStartngHandOppoennt).
+    /// items and hand and the master waits for that hand (SetStartingHandOpponent).
     /// </summary>
     void EndBuyPhase()
     {
@@ -217,7 +217,7 @@ public class GameManager : MonoBehaviour
         {
             waitingForHand = true;
             if (opponentHand != null)
-                SetStartngHandOppoennt(opponentHand);
+                SetStartingHandOpponent(opponentHand);
         }
         else
         {
@@ -390,7 +390,7 @@ public class GameManager : MonoBehaviour
     /// Master only: the other player's hand, "type;level;startPosId|" per hero. Once this side's
     /// buy phase is over it becomes team 1 on the mirrored waypoints and the fight starts.
     /// </summary>
-    public void SetStartngHandOppoennt(string aData)
+    public void SetStartingHandOpponent(string aData)
     {
         opponentHand = aData;
         if (!waitingForHand)
@@ -431,12 +431,12 @@ public class GameManager : MonoBehaviour
     /// <summary>
     /// Non-master: the master's fight, mirrored here, is over.
     /// </summary>
-    public void WinMessageRecived()
+    public void WinMessageReceived()
     {
         EndNetworkRound(true);
     }
 
-    public void LostMessageRecived()
+    public void LostMessageReceived()
     {
         EndNetworkRound(false);
     }

@@ -17,7 +17,7 @@ public class Hero : Target
     public float RoundBlockChance, RoundStunOnAttackChance, RoundDotOnAttackChance, RoundSpellBoost;
 
     public HeroTypeEnum HeroType = HeroTypeEnum.NONE;
-    private float stuneTime = -1f;
+    private float stunTime = -1f;
     private float dotActiveTime = -1f;
     private float dotDamage;
     private GameObject dotEffect;
@@ -44,7 +44,7 @@ public class Hero : Target
     public int SellValue;
 
     public int NetworkID = 1;
-    public static int NetwrokIdCount = 1;
+    public static int NetworkIdCount = 1;
 
     float _resetPosition = -1;
     float _blockTimer = -1;
@@ -71,8 +71,8 @@ public class Hero : Target
         }
         hpBar.SetLevel(Level);
 
-        NetworkID = NetwrokIdCount;
-        NetwrokIdCount += 1;
+        NetworkID = NetworkIdCount;
+        NetworkIdCount += 1;
     }
 
     void OnDestroy()
@@ -272,23 +272,23 @@ public class Hero : Target
 
         // A stunned hero returns before the AI and the end-of-frame timers, so _blockTimer,
         // timeSinceLast and LifeTime freeze during a stun.
-        if (stuneTime != -1)
+        if (stunTime != -1)
         {
-            stuneTime -= Time.deltaTime;
-            if (stuneTime < 0)
+            stunTime -= Time.deltaTime;
+            if (stunTime < 0)
             {
-                stuneTime = -1;
-                if (activeStunnEffect != null)
+                stunTime = -1;
+                if (activeStunEffect != null)
                 {
-                    activeStunnEffect.transform.Find("testCrystal (2)").Find("testCrystalAnim").gameObject.SetActive(true);
-                    if (activeStunnEffect.transform.Find("testCrystal (2)").Find("Box001") != null)
+                    activeStunEffect.transform.Find("testCrystal (2)").Find("testCrystalAnim").gameObject.SetActive(true);
+                    if (activeStunEffect.transform.Find("testCrystal (2)").Find("Box001") != null)
                     {
-                        Destroy(activeStunnEffect.transform.Find("testCrystal (2)").Find("Box001").gameObject);
+                        Destroy(activeStunEffect.transform.Find("testCrystal (2)").Find("Box001").gameObject);
                     }
                     
-                    if (activeStunnEffect.transform.Find("testCrystal (2)").Find("testCrystal") != null)
+                    if (activeStunEffect.transform.Find("testCrystal (2)").Find("testCrystal") != null)
                     {
-                        Destroy(activeStunnEffect.transform.Find("testCrystal (2)").Find("testCrystal").gameObject);
+                        Destroy(activeStunEffect.transform.Find("testCrystal (2)").Find("testCrystal").gameObject);
                     }
                 }
             }
@@ -399,8 +399,8 @@ public class Hero : Target
 
             if (Random.Range(0, 100) < RoundStunOnAttackChance)
             {
-                GameObject stunnEffect = Instantiate(GameManager.instance.StunnedEffect, target.transform.position, Quaternion.identity);
-                target.Stun(1.5f, stunnEffect);
+                GameObject stunEffect = Instantiate(GameManager.instance.StunnedEffect, target.transform.position, Quaternion.identity);
+                target.Stun(1.5f, stunEffect);
             }
         }
 
@@ -494,7 +494,7 @@ public class Hero : Target
             {
                 return;
             }
-            Hero lowestTarget = GetTarggetWithLowestHealth();
+            Hero lowestTarget = GetTargetWithLowestHealth();
             if (lowestTarget != null)
             {
                 GameObject newProjectile = Instantiate(HealthPrefab, transform.position + new Vector3(0, 0.5f, 0), Quaternion.identity);
@@ -718,12 +718,12 @@ public class Hero : Target
     }
 
     /// <summary>
-    /// The support walks toward the ally returned by GetTarggetWithLowestHealth, not toward an
+    /// The support walks toward the ally returned by GetTargetWithLowestHealth, not toward an
     /// enemy. When that returns null, it stands still.
     /// </summary>
     public void AiSupport()
     {
-        Hero target = GetTarggetWithLowestHealth();
+        Hero target = GetTargetWithLowestHealth();
         if (target == null)
         {
             return;
@@ -833,7 +833,7 @@ public class Hero : Target
     /// health. Otherwise it picks the ally missing the most whole health points, measured against
     /// base Health without item boosts.
     /// </summary>
-    public Hero GetTarggetWithLowestHealth()
+    public Hero GetTargetWithLowestHealth()
     {
         List<Hero> heros = new List<Hero>();
         if (Team == 0)
@@ -1139,7 +1139,7 @@ public class Hero : Target
 
         // Death removes the hero from both team lists. Only team 0 deaths are recorded in
         // DiedThisRound. If a stun is active, its crystal visual is broken open the same way as
-        // when the stun expires, and stuneTime is cleared.
+        // when the stun expires, and stunTime is cleared.
         if (RoundHealth <= 0)
         {
             if (gameObject.GetComponent<Animation>() != null)
@@ -1159,18 +1159,18 @@ public class Hero : Target
             GameManager.instance.AllEnemieHeroes.Remove(this);
 
 
-            if (activeStunnEffect != null)
+            if (activeStunEffect != null)
             {
-                activeStunnEffect.transform.Find("testCrystal (2)").Find("testCrystalAnim").gameObject.SetActive(true);
-                if (activeStunnEffect.transform.Find("testCrystal (2)").Find("Box001") != null)
+                activeStunEffect.transform.Find("testCrystal (2)").Find("testCrystalAnim").gameObject.SetActive(true);
+                if (activeStunEffect.transform.Find("testCrystal (2)").Find("Box001") != null)
                 {
-                    Destroy(activeStunnEffect.transform.Find("testCrystal (2)").Find("Box001").gameObject);
+                    Destroy(activeStunEffect.transform.Find("testCrystal (2)").Find("Box001").gameObject);
                 }
-                if (activeStunnEffect.transform.Find("testCrystal (2)").Find("testCrystal") != null)
+                if (activeStunEffect.transform.Find("testCrystal (2)").Find("testCrystal") != null)
                 {
-                    Destroy(activeStunnEffect.transform.Find("testCrystal (2)").Find("testCrystal").gameObject);
+                    Destroy(activeStunEffect.transform.Find("testCrystal (2)").Find("testCrystal").gameObject);
                 }
-                stuneTime = -1;
+                stunTime = -1;
             }
         }
 
@@ -1278,9 +1278,9 @@ public class Hero : Target
     /// <summary>
     /// Healing caps at GetMaxHealth, base Health plus the item health boost.
     /// </summary>
-    public void Heal(float ahealAmount)
+    public void Heal(float aHealAmount)
     {
-        RoundHealth += ahealAmount;
+        RoundHealth += aHealAmount;
 
         if (RoundHealth > GetMaxHealth())
         {
@@ -1303,23 +1303,23 @@ public class Hero : Target
         dotDamage = aDamagePerSecond;
     }
 
-    GameObject activeStunnEffect;
+    GameObject activeStunEffect;
     /// <summary>
     /// A new stun replaces the remaining time and the tracked effect. An earlier effect object is
     /// destroyed.
     /// </summary>
-    public override void Stun(float aTime, GameObject aStunnEffect = null)
+    public override void Stun(float aTime, GameObject aStunEffect = null)
     {
-        stuneTime = aTime;
-        if (activeStunnEffect != null)
+        stunTime = aTime;
+        if (activeStunEffect != null)
         {
-            Destroy(activeStunnEffect);
+            Destroy(activeStunEffect);
         }
 
         var numberAnchor = transform.Find("DamageNumber");
         string style = "default";
         GameManager.instance.textManagerInstance.Add("Stunned", numberAnchor, style);
 
-        activeStunnEffect = aStunnEffect;
+        activeStunEffect = aStunEffect;
     }
 }

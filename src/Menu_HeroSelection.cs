@@ -93,7 +93,7 @@ public class Menu_HeroSelection : MonoBehaviour
             WinLoseScreen_Vicotry.SetActive(true);
         }
 
-        PlayFabHandler.instance.UpdateLeadbordStats();
+        PlayFabHandler.instance.UpdateLeaderboardStats();
         // A missing "RemoveAds" key counts as 0, so the interstitial shows until the flag is set
         // to something else.
         if (PlayerPrefs.GetInt("RemoveAds", 0) == 0)

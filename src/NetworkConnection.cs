@@ -98,7 +98,7 @@ public class NetworkConnection : MonoBehaviour
     {
         if (PhotonNetwork.isMasterClient)
         {
-            GameManager.instance.SetStartngHandOppoennt(aData);
+            GameManager.instance.SetStartingHandOpponent(aData);
         }
         else
         {
@@ -292,7 +292,7 @@ public class NetworkConnection : MonoBehaviour
 
         if (!GameManager.instance.GetIsCreepRound())
         {
-            GameManager.instance.WinMessageRecived();
+            GameManager.instance.WinMessageReceived();
         }
     }
 
@@ -309,7 +309,7 @@ public class NetworkConnection : MonoBehaviour
     {
         if (!GameManager.instance.GetIsCreepRound())
         {
-            GameManager.instance.LostMessageRecived();
+            GameManager.instance.LostMessageReceived();
         }
     }
     

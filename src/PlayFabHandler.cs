@@ -156,7 +156,7 @@ public class PlayFabHandler : MonoBehaviour
             UpdateBalancingTileData();
             Menu_HeroSelection.instance.UpdateNameWindowOpen();
             hasConnected = true;
-            UpdateLeadbordStats();
+            UpdateLeaderboardStats();
         }
         else
         {
@@ -190,7 +190,7 @@ public class PlayFabHandler : MonoBehaviour
 
         if (GameManager.instance.inTestScene)
         {
-            CombatTestingManager.instance.FinsihedLoading();
+            CombatTestingManager.instance.FinishedLoading();
         }
         else
         {
@@ -649,7 +649,7 @@ public class PlayFabHandler : MonoBehaviour
                         Menu_HeroSelection.instance.UpdateInfo(true);
                     }
                     UpdateBalancingTileData();
-                    UpdateLeadbordStats();
+                    UpdateLeaderboardStats();
                 }
             },
             error =>
@@ -695,7 +695,7 @@ public class PlayFabHandler : MonoBehaviour
 
             if(GameManager.instance != null && GameManager.instance.inTestScene)
             {
-                CombatTestingManager.instance.FinsihedLoading();
+                CombatTestingManager.instance.FinishedLoading();
             }
 
             hasConnected = true;
@@ -930,7 +930,7 @@ public class PlayFabHandler : MonoBehaviour
         SendToPlayfab();
     }
 
-    public void UpdateLeadbordStats()
+    public void UpdateLeaderboardStats()
     {
         if (!hasConnected)
         {

@@ -30,7 +30,7 @@ public class Target : MonoBehaviour
         Debug.Log("BUG!!");
     }
 
-    public virtual void Stun(float aTime, GameObject aStunnEffect = null)
+    public virtual void Stun(float aTime, GameObject aStunEffect = null)
     {
         Debug.Log("BUG!!");
     }
