@@ -1175,8 +1175,8 @@ public class Hero : Target
         }
 
         // The number type is chosen in order, so a DOT tick that is also critical shows as "Dot".
-        // numberType carries the same choice to the network: 0 is default, 1 is critical, 2 is DOT. The
-        // number sent is truncated to an int after all modifiers.
+        // numberType carries the same choice to the network: 0 is default, 1 is critical, 2 is
+        // DOT. The number sent is truncated to an int after all modifiers.
         if (aShouldShowDmgNumber)
         {
             var numberAnchor = transform.Find("DamageNumber");
